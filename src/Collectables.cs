@@ -1,5 +1,4 @@
 using UnityEngine;
-using Photon;
 
 public enum Collectables
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using TutorialState = GameSettings.TutorialState;
 
 public class GUIGame : MonoBehaviour, IGameGui 
 {

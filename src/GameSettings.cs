@@ -5,6 +5,14 @@ using System;
 
 public class GameSettings : Singleton<GameSettings>
 {
+    public enum TutorialState
+    {
+        None,
+        GoToGame,
+        ShowWelcomeHelper,
+        GoToMainMenu,
+        Done
+    }
 
     public const int BATTERY_REFILL_TIME = 20; // v minutach 20 minut
 
@@ -310,7 +318,7 @@ public class GameSettings : Singleton<GameSettings>
 
         for (int i = 0; i < Singleton<AchievementsPreferences>.Instance.achievementSettings.Count; i++)
         {
-            if (Singleton<AchievementsPreferences>.Instance.achievementSettings[i].state == AchievementState.active)
+            if (Singleton<AchievementsPreferences>.Instance.achievementSettings[i].state == AchievementState.locked)
             {
                 activeAchievementsIndex = i;
                 break;
@@ -1306,7 +1314,7 @@ public class GameSettings : Singleton<GameSettings>
 
 
 
-    public void SetCarIconNotification(int index, CarState previousState, CarState currentState, bool hasEnoughtCoins)
+    public void SetCarIconNotification(int index, CarState previousState, CarState currentState, bool hasEnoughtCoins = false)
     {
         // With nothing shown, the new state is taken as is.
         if (!data.carIconNotification.show)

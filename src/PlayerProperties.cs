@@ -1,7 +1,6 @@
 using System.Security.Cryptography;
 using UnityEngine;
 using ExitGames.Client.Photon;
-using ExitGames.Client.Photon.Lite;
 
 /// <summary>
 /// Photon custom player property keys. Every client must use the same strings to read another

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using TutorialState = GameSettings.TutorialState;
 
 public class UiLoader : Singleton<UiLoader>
 {
@@ -15,7 +16,8 @@ public class UiLoader : Singleton<UiLoader>
 	public void LoadNextScene()
 	{
 		// Overscan wins until the overscanShowed setting is set. After that the tutorial state
-		// picks menu or level, and any other tutorial state loads nothing.
+		// picks menu (Done, GoToMainMenu) or the first level (None, GoToGame); ShowWelcomeHelper
+		// loads nothing.
 		if (Singleton<OverscanManager>.Instance.isEnabled && !Singleton<GameSettings>.Instance.data.overscanShowed)
 		{
 			LoadOverscan();
@@ -24,7 +26,7 @@ public class UiLoader : Singleton<UiLoader>
 		{
 			LoadMenu();
 		}
-		else if (Singleton<Tutorial>.Instance.State == TutorialState.None)
+		else if (Singleton<Tutorial>.Instance.State == TutorialState.None || Singleton<Tutorial>.Instance.State == TutorialState.GoToGame)
 		{
 			LoadLevel();
 		}

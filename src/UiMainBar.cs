@@ -256,14 +256,14 @@ public class UiMainBar : MonoBehaviour {
 		blueprintsText.text = Functions.GetCurrencyFormat(blueprints);
 	}
 
-	public void UpdateCoins(bool animation, bool withSound = true) {
+	public void UpdateCoins(bool animation = true, bool withSound = true) {
 		if (animation)
 			StartCoroutine(IE_UpdateCoins(withSound));
 		else
 			SetCoins((int)Singleton<GameSettings>.Instance.data.coins);
 	}
 
-	public void UpdateBlueprints(bool animation, bool withSound = true) {
+	public void UpdateBlueprints(bool animation = true, bool withSound = true) {
 		if (animation)
 			StartCoroutine(IE_UpdateBlueprints(withSound));
 		else

@@ -1,5 +1,4 @@
 using System;
-using Parabox.CSV;
 using UnityEngine;
 using UnityEngine.UI;
 using WebAccount;

@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+// The host's typed commands: what a player does, and what the player sees.
+public class Commands
+{
+    int errorsShown;
+
+    public void Boot()
+    {
+        Scenes.Register();
+        Engine.LoadSceneNow(Scenes.Boot);
+        Engine.Frames(2);
+    }
+
+    public string Run(string line)
+    {
+        var parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return "";
+        string result;
+        try { result = Execute(parts[0], parts.Length > 1 ? parts[1] : "", parts.Length > 2 ? parts[2] : ""); }
+        catch (Exception e) { result = "error: " + e.Message; }
+        var errors = Engine.Errors.Skip(errorsShown).Select(e => "exception: " + e.GetType().Name + ": " + e.Message).ToList();
+        errorsShown = Engine.Errors.Count;
+        errors.Insert(0, result);
+        return string.Join(Environment.NewLine, errors.Where(s => s.Length > 0));
+    }
+
+    string Execute(string command, string arg, string rest)
+    {
+        switch (command)
+        {
+            case "frames": Engine.Frames(int.Parse(arg)); return "";
+            case "wait": Engine.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return "";
+            case "click": return Click(Find(arg));
+            case "toggle": Find(arg).GetComponent<Toggle>().isOn = rest == "on"; Engine.Frames(1); return "";
+            case "type": Find(arg).GetComponent<InputField>().Type(rest); Engine.Frames(1); return "";
+            case "pad": return Pad(arg);
+            case "screen": return Screen();
+            case "offline": Application.internetReachability = NetworkReachability.NotReachable; Engine.Frames(1); return "";
+            case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Engine.Frames(1); return "";
+            case "pause": Engine.Pause(true); return "";
+            case "resume": Engine.Pause(false); Engine.Frames(1); return "";
+            case "quit": Application.Quit(); return "bye";
+            default: return "unknown command: " + command;
+        }
+    }
+
+    public static GameObject Find(string path)
+    {
+        var parts = path.Split(new[] { '/' }, 2);
+        foreach (var go in Engine.LiveObjects())
+        {
+            if (go.transform.parent != null || go.name != parts[0]) continue;
+            var t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
+            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+        }
+        throw new ArgumentException("no active object at " + path);
+    }
+
+    static string Click(GameObject go)
+    {
+        var handlers = go.GetComponents<IPointerClickHandler>();
+        if (handlers.Length == 0) return "nothing to click at " + PathOf(go.transform);
+        foreach (var handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+        Engine.Frames(1);
+        return "";
+    }
+
+    static string Pad(string button)
+    {
+        var system = EventSystem.current;
+        switch (button)
+        {
+            case "left": system.Move(MoveDirection.Left); break;
+            case "right": system.Move(MoveDirection.Right); break;
+            case "up": system.Move(MoveDirection.Up); break;
+            case "down": system.Move(MoveDirection.Down); break;
+            case "submit": system.Submit(); break;
+            default: return "unknown pad button: " + button;
+        }
+        Engine.Frames(1);
+        var selected = system.currentSelectedGameObject;
+        return "selected: " + (selected == null ? "none" : PathOf(selected.transform));
+    }
+
+    // What the player sees: the active, visible texts by object path.
+    public static string Screen()
+    {
+        var sb = new StringBuilder();
+        sb.Append("[" + Application.loadedLevelName + "]");
+        foreach (var go in Engine.LiveObjects())
+        {
+            if (Engine.IsPlaceholder(go) || !go.activeInHierarchy || !Visible(go.transform)) continue;
+            foreach (var text in go.GetComponents<Text>())
+                if (text.enabled && !string.IsNullOrEmpty(text.text))
+                    sb.Append(Environment.NewLine).Append(PathOf(go.transform)).Append(": ").Append(text.text.Replace("\n", " "));
+        }
+        return sb.ToString();
+    }
+
+    static bool Visible(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            var group = t.GetComponent<CanvasGroup>();
+            if (group != null && group.alpha <= 0f) return false;
+        }
+        return true;
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+// The scenes that the game's code loads, built as the Unity editor's scenes would hold them.
+public static class Scenes
+{
+    public const string Boot = "Boot";
+
+    public static void Register()
+    {
+        Engine.RegisterScene(Boot, () => { });
+    }
+}

@@ -1,0 +1,14 @@
+[System.Serializable]
+public enum Rewards
+{
+    none,
+    Coins,
+    EnergyIncrease,
+    EnergyRefill,
+    FreeCar,
+    FreeSave,
+    PercentualCoinBonus,
+    UnlockCarPrice,
+    UnlockMap,
+    Blueprint
+}

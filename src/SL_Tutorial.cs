@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public struct SL_Tutorial
+{
+    public GameSettings.TutorialState state;
+}

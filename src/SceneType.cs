@@ -1,0 +1,8 @@
+public enum SceneType
+{
+    None,
+    Menu,
+    Game,
+    Overscan,
+    MpLobby
+}

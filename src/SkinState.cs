@@ -1,0 +1,8 @@
+[System.Serializable]
+public enum SkinState
+{
+    locked,
+    unlocked,
+    bought,
+    earlyAccess
+}

@@ -1,0 +1,6 @@
+// Stand-in for DisconnectCause (Photon PUN): why connecting failed or the connection was lost.
+public enum DisconnectCause
+{
+    ExceptionOnConnect,
+    DisconnectByClientTimeout,
+}

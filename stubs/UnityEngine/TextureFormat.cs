@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.TextureFormat (Unity engine): pixel formats, with Unity's values.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.Touch (Unity engine): one finger on the screen, made by the host.
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public Touch(int fingerId, Vector2 position, TouchPhase phase)
+        {
+            this.fingerId = fingerId;
+            this.position = position;
+            this.phase = phase;
+        }
+
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+}
