@@ -7,6 +7,10 @@ public static class Scenes
 
     public static void Register()
     {
-        Engine.RegisterScene(Boot, () => { });
+        Engine.RegisterScene(Boot, BootScene.Build);
+        Engine.RegisterScene("Overscan", OverscanScene.Build);
+        Engine.RegisterScene("Menu", MenuScene.Build);
+        LevelScenes.Register();
+        MultiplayerScenes.Register();
     }
 }

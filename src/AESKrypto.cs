@@ -7,8 +7,8 @@ using System.Text;
 /// </summary>
 public class AESKrypto
 {
-    static readonly byte[] key = Encoding.UTF8.GetBytes("SplashCars#Save*Key2016!Brarozo_");
-    static readonly byte[] iv = Encoding.UTF8.GetBytes("Splash#Cars*IV16");
+    static readonly byte[] key = Encoding.UTF8.GetBytes("save-data:aes-256-key/0123456789");
+    static readonly byte[] iv = Encoding.UTF8.GetBytes("save-data:iv/016");
 
     public string Encrypt(string text)
     {

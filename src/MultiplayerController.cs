@@ -715,6 +715,8 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		localCar.Accelerate(1);
 		localCar.CarCamera.zoomBackIn = true;
 		GameStateManager.gameStarted = true;
+		if (PhotonNetwork.isMasterClient)
+			LobbyController.RequestGeneratePowerups();
 		for (int i = 0; i < 4; i++)
 		{
 			if (playersInfo[i].team != myTeamID && playersInfo[i].carScript != null)

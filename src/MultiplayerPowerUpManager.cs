@@ -343,7 +343,7 @@ public class MultiplayerPowerUpManager : Singleton<MultiplayerPowerUpManager>
 
 	public List<PowerUpType> GetPowerUpsForTeam(int team)
 	{
-		return boughtPowerUpsForTeam[team];
+		return boughtPowerUpsForTeam[team - 1];
 	}
 
 	private void LockBuyZone()

@@ -300,8 +300,8 @@ public class UiScreenMpAfter : UiScreen
     public override void SelectFocusOnScreen()
     {
         // Controller focus goes to No thanks on the first panel and Next on the second.
-        if(after1.activeSelf) this.Controller.selectedGameObject = noThanksButton.gameObject;
-        else if (after2.activeSelf) this.Controller.selectedGameObject = nextButton.gameObject;
+        if(after1.activeSelf) Controller.selectedGameObject = noThanksButton.gameObject;
+        else if (after2.activeSelf) Controller.selectedGameObject = nextButton.gameObject;
     }
 
     private void SetRideText(int yourPercent)

@@ -10,6 +10,7 @@ namespace UnityEngine
         [SerializeField] bool m_Loop;
         [SerializeField] bool m_Mute;
         [NonSerialized] bool playing;
+        [NonSerialized] public AudioClip lastOneShot;
         [NonSerialized] float startTime;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -32,5 +33,7 @@ namespace UnityEngine
         }
 
         public void Stop() { playing = false; }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
     }
 }

@@ -28,6 +28,14 @@ namespace WebAccount
             new[] { "battery_1", "blueprints_30", "batteryrefill_5" },
         };
 
+        public static List<Operations.RewardTier> RewardTiers(int kind)
+        {
+            var tiers = new List<Operations.RewardTier>();
+            for (int tier = 0; tier < TierRanks.Length; tier++)
+                tiers.Add(new Operations.RewardTier { rankFrom = tier == 0 ? 1 : TierRanks[tier - 1] + 1, rankTo = TierRanks[tier], reward = TierRewards[kind][tier] });
+            return tiers;
+        }
+
         static readonly Dictionary<int, Board>[] boards = { new Dictionary<int, Board>(), new Dictionary<int, Board>(), new Dictionary<int, Board>() };
         static readonly List<Reply> replies = new List<Reply>();
         static AccountServerReplies runner;

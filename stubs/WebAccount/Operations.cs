@@ -8,6 +8,13 @@ namespace WebAccount
     {
         static Operations instance;
 
+        public class RewardTier
+        {
+            public int rankFrom;
+            public int rankTo;
+            public string reward;
+        }
+
         public enum ChangeNicknameResult
         {
             ok,
@@ -224,6 +231,16 @@ namespace WebAccount
         static void GetLeaderboard<T>(int kind, int count, Action<OperationError, List<T>> callback) where T : LeaderboardLine, new()
         {
             Answer(() => callback(null, AccountServer.Lines<T>(kind, count)), e => callback(e, null));
+        }
+
+        public void CommonGetRewardTiers(Action<OperationError, List<RewardTier>> callback)
+        {
+            Answer(() => callback(null, AccountServer.RewardTiers(AccountServer.Common)), e => callback(e, null));
+        }
+
+        public void SpecialGetRewardTiers(Action<OperationError, List<RewardTier>> callback)
+        {
+            Answer(() => callback(null, AccountServer.RewardTiers(AccountServer.Special)), e => callback(e, null));
         }
 
         static void GetPlayerCount(int kind, Action<OperationError, int> callback)

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class BootScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class OverscanScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+public interface IGameController
+{
+    Car CarScript { get; }
+
+    bool SnapshotsEnabled { get; }
+
+    bool IsMultiplayer { get; }
+}
