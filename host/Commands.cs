@@ -45,8 +45,11 @@ public class Commands
             case "screen": return Screen();
             case "offline": Application.internetReachability = NetworkReachability.NotReachable; Engine.Frames(1); return "";
             case "online": Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Engine.Frames(1); return "";
+            case "days": WebAccount.WebAccount.PassDays(int.Parse(arg)); Engine.Frames(1); return "";
             case "pause": Engine.Pause(true); return "";
             case "resume": Engine.Pause(false); Engine.Frames(1); return "";
+            case "tap": return Tap();
+            case "steer": return Steer(arg);
             case "quit": Application.Quit(); return "bye";
             default: return "unknown command: " + command;
         }
@@ -73,21 +76,45 @@ public class Commands
         return "";
     }
 
+    // A pad press: the button is down for one frame (the game's PadController reads it), and the input
+    // module sends the move or submit to the focused object, as Unity's does for the pad.
     static string Pad(string button)
     {
         var system = EventSystem.current;
+        KeyCode key;
         switch (button)
         {
-            case "left": system.Move(MoveDirection.Left); break;
-            case "right": system.Move(MoveDirection.Right); break;
-            case "up": system.Move(MoveDirection.Up); break;
-            case "down": system.Move(MoveDirection.Down); break;
-            case "submit": system.Submit(); break;
+            case "left": key = KeyCode.LeftArrow; system.Move(MoveDirection.Left); break;
+            case "right": key = KeyCode.RightArrow; system.Move(MoveDirection.Right); break;
+            case "up": key = KeyCode.UpArrow; system.Move(MoveDirection.Up); break;
+            case "down": key = KeyCode.DownArrow; system.Move(MoveDirection.Down); break;
+            case "submit": key = KeyCode.JoystickButton0; system.Submit(); break;
+            case "back": key = KeyCode.JoystickButton1; break;
             default: return "unknown pad button: " + button;
         }
+        Input.SetKey(key, true);
         Engine.Frames(1);
+        Input.SetKey(key, false);
         var selected = system.currentSelectedGameObject;
         return "selected: " + (selected == null ? "none" : PathOf(selected.transform));
+    }
+
+    // A touch on the screen, off the buttons, for one frame: it starts a ride, or skips the after-screen's count.
+    static string Tap()
+    {
+        Input.SetMouseButton(0, true);
+        Engine.Frames(1);
+        Input.SetMouseButton(0, false);
+        return "";
+    }
+
+    // Holds the arrow key that steers the car (left or right), or releases it (none), until the next steer.
+    static string Steer(string side)
+    {
+        if (side != "left" && side != "right" && side != "none") return "unknown side: " + side;
+        Input.SetKey(KeyCode.LeftArrow, side == "left");
+        Input.SetKey(KeyCode.RightArrow, side == "right");
+        return "";
     }
 
     // What the player sees: the active, visible texts by object path.

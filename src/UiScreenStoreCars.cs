@@ -44,16 +44,21 @@ public class UiScreenStoreCars : UiScreen
             {
                 return;
             }
+            UiMainBar uiMainBar = Singleton<UiManagerMenu>.Instance.uiMainBar;
             if (value)
             {
                 Singleton<GameSettings>.Instance.CarPreferences.selectedCarIndex = car.currentCarIndex;
                 car.MoveToPosition(skinModePosition);
                 car.ActivateSkinMode();
+                // The bar's back button is the way out of skin mode.
+                uiMainBar.buttonHome.SetActive(false);
+                uiMainBar.buttonBack.SetActive(true);
             }
             else
             {
                 car.MoveToPosition(Vector2.zero);
                 car.DeactivateSkinMode();
+                uiMainBar.SetVisual();
                 Singleton<GameSettings>.Instance.SaveAll();
             }
         }

@@ -14,6 +14,17 @@ public class Player
         return Start();
     }
 
+    // A player who has been here before: the first start's overscan set-up and tutorial are behind them,
+    // so the start goes to the menu.
+    public static Player Returning()
+    {
+        var player = FirstStart();
+        var data = Find<GameSettings>().data;
+        data.overscanShowed = true;
+        data.tutorial.state = GameSettings.TutorialState.Done;
+        return player.Restart();
+    }
+
     // Quits (the save is written) and starts again on the same save.
     public Player Restart()
     {
@@ -26,6 +37,8 @@ public class Player
         Engine.Reset();
         PlayerPrefs.Reload();
         Input.Reset();
+        // A start is a new process: the game's own state flags start over too.
+        GameStateManager.ResetStatesToDefault();
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         var player = new Player();
         player.commands.Boot();

@@ -394,7 +394,8 @@ namespace UnityEngine
                     var value = f.GetValue(target);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        if ((Object)value == null && (ft.Namespace ?? "").StartsWith("UnityEngine"))
+                        // A field hidden from the inspector is one the scene could not fill: it stays empty.
+                        if ((Object)value == null && (ft.Namespace ?? "").StartsWith("UnityEngine") && !f.IsDefined(typeof(HideInInspector), true))
                             f.SetValue(target, Placeholder(ft, f.Name, asset));
                     }
                     else if (value != null) continue;
@@ -540,7 +541,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
+            // Objects made while the others are torn down (a singleton asked for in OnDestroy) go too.
+            for (int pass = 0; pass < 10 && live.Count > 0; pass++)
+                foreach (var go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
             live.Clear(); behaviours.Clear(); running.Clear(); toDestroy.Clear(); loads.Clear(); scenes.Clear();
             executionOrder.Clear(); Errors.Clear(); pending.Clear();
             activeScene = ""; quitRequested = false; Time.timeScale = 1f;

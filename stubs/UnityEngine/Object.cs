@@ -57,7 +57,14 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLive(type)).ToArray(); }
+        // The array is of the type asked for, as Unity's is, so that callers may cast it to that type's array.
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>(Engine.FindLive(type));
+            var array = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(array);
+            return array;
+        }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();

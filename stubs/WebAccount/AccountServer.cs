@@ -66,16 +66,30 @@ namespace WebAccount
             return Application.internetReachability != NetworkReachability.NotReachable;
         }
 
+        // The app's connection, which delivers the answers: a restarted app makes a new one, and the
+        // answers the old one still owed are lost.
+        public static UnityEngine.Object Connection
+        {
+            get
+            {
+                if (runner == null)
+                {
+                    replies.Clear();
+                    var go = new GameObject("WebAccount");
+                    go.hideFlags = HideFlags.HideAndDontSave;
+                    UnityEngine.Object.DontDestroyOnLoad(go);
+                    runner = go.AddComponent<AccountServerReplies>();
+                }
+                return runner;
+            }
+        }
+
         public static void Send(Action answer)
         {
-            if (runner == null)
+            if (Connection != null)
             {
-                var go = new GameObject("WebAccount");
-                go.hideFlags = HideFlags.HideAndDontSave;
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<AccountServerReplies>();
+                replies.Add(new Reply { frame = Time.frameCount, answer = answer });
             }
-            replies.Add(new Reply { frame = Time.frameCount, answer = answer });
         }
 
         public static void Deliver()
@@ -118,14 +132,15 @@ namespace WebAccount
         {
             var board = GetBoard(kind, round <= 0 ? CurrentRound(kind) : round);
             oldRank = RankOfPlayer(board);
+            // A score is the trophies a match won or lost: the league sums them over the round.
             var me = board.entries.Find(e => e.id == PlayerId);
             if (me == null)
             {
                 board.entries.Add(new Entry { id = PlayerId, score = score, carIndex = carIndex, skinIndex = skinIndex });
             }
-            else if (score > me.score)
+            else
             {
-                me.score = score;
+                me.score += score;
                 me.carIndex = carIndex;
                 me.skinIndex = skinIndex;
             }

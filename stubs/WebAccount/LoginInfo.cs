@@ -7,15 +7,18 @@ namespace WebAccount
     {
         static LoginInfo instance;
         bool settingsRequested;
+        UnityEngine.Object connection;
 
         public int commonSettingsId { get; private set; }
         public int specialSettingsId { get; private set; }
 
         public static LoginInfo getInstance()
         {
-            if (instance == null)
+            // The login is the app's: a restarted app logs in again and loads the round settings anew.
+            if (instance == null || instance.connection == null)
             {
                 instance = new LoginInfo();
+                instance.connection = AccountServer.Connection;
                 instance.GetMultiplayerSettings();
             }
             return instance;

@@ -5,9 +5,17 @@ namespace WebAccount
 {
     public static class WebAccount
     {
+        static TimeSpan ahead;
+
         public static DateTime ServerUtcNow()
         {
-            return DateTime.UtcNow;
+            return DateTime.UtcNow + ahead;
+        }
+
+        // Host-facing: time passes on the server, so that its league rounds end.
+        public static void PassDays(int days)
+        {
+            ahead += TimeSpan.FromDays(days);
         }
     }
 }

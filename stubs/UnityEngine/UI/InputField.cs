@@ -17,11 +17,23 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] string m_Text = "";
+        [SerializeField] Text m_TextComponent;
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        // The label that shows the text.
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set
+            {
+                m_TextComponent = value;
+                if (m_TextComponent != null) m_TextComponent.text = m_Text;
+            }
+        }
 
         // A change invokes onValueChanged.
         public string text
@@ -32,6 +44,7 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (m_Text == value) return;
                 m_Text = value;
+                if (m_TextComponent != null) m_TextComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }

@@ -1,0 +1,82 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 1 (boot and first start) and job 2 (save and resume), and the save's round trip they rest on.
+[Collection("engine")]
+public class BootTests
+{
+    static GameSettings Settings { get { return Player.Find<GameSettings>(); } }
+
+    [Fact]
+    public void FirstStartBuildsTheSaveThenRoutesToOverscanThenTheTutorial()
+    {
+        var player = Player.FirstStart();
+        var data = Settings.data;
+        var cars = Settings.CarPreferences.carSettings;
+        var levels = Settings.LevelPreferences.levelSettings;
+
+        Assert.StartsWith("[Overscan]", player.Screen());
+        Assert.Equal(2000, (int)data.coins);
+        Assert.Equal(8, (int)data.battery);
+        Assert.Equal(8, (int)data.maxBattery);
+        Assert.Equal(new[] { CarState.bought, CarState.unlocked, CarState.earlyAccess, CarState.locked }, cars.Take(4).Select(c => c.state));
+        Assert.Equal(new[] { LevelState.bought, LevelState.unlocked, LevelState.closed }, levels.Take(3).Select(l => l.state));
+        Assert.Equal(GameSettings.TutorialState.GoToGame, data.tutorial.state);
+
+        // The set-up closed, the first level (the tutorial) loads.
+        player.Do("pad back");
+        player.Do("frames 2");
+        Assert.True(data.overscanShowed);
+        Assert.Equal(1, levels[0].playedCount);
+        Assert.Equal("Level0", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void RestartAfterTheTutorialRoutesToTheMenu()
+    {
+        var player = Player.Returning();
+
+        Assert.StartsWith("[Menu]", player.Screen());
+        Assert.Equal(SceneType.Menu, Player.Find<UiLoader>().sceneLoaded);
+        Assert.Equal(2, Settings.data.appSessionCount);
+    }
+
+    [Fact]
+    public void RestartKeepsCoinsCarsLevelsAndOptions()
+    {
+        var player = Player.Returning();
+        Settings.AddCoins(500);
+        Settings.CarPreferences.FreeCar(3);
+        Settings.LevelPreferences.BuyMap();
+        Settings.data.options.music = false;
+
+        player.Restart();
+
+        Assert.Equal(2500, (int)Settings.data.coins);
+        Assert.Equal(CarState.bought, Settings.CarPreferences.carSettings[3].state);
+        Assert.Equal(3, Settings.CarPreferences.selectedCarIndex);
+        Assert.Equal(LevelState.bought, Settings.LevelPreferences.levelSettings[1].state);
+        Assert.Equal(LevelState.unlocked, Settings.LevelPreferences.levelSettings[2].state);
+        Assert.False(Settings.data.options.music);
+        Assert.True(Settings.data.options.sound);
+    }
+
+    [Fact]
+    public void SaveIsEncryptedAndRoundTripsThroughSerializer()
+    {
+        var data = new SaveData { coins = 1234, cars = new[] { CarState.bought, CarState.earlyAccess }, skinState = new[] { new[] { SkinState.unlocked, SkinState.locked } } };
+        data.tutorial.state = GameSettings.TutorialState.Done;
+
+        var saved = new AESKrypto().Encrypt(Serializer.SerializeObject(data));
+        Assert.DoesNotContain("coins", saved);
+        var loaded = Serializer.DeserializeObject<SaveData>(new AESKrypto().Decrypt(saved));
+
+        Assert.Equal(1234, (int)loaded.coins);
+        Assert.NotEqual(1234, loaded.coins.secured);
+        Assert.Equal(data.cars, loaded.cars);
+        Assert.Equal(SkinState.unlocked, loaded.skinState[0][0]);
+        Assert.Equal(GameSettings.TutorialState.Done, loaded.tutorial.state);
+        Assert.Equal(new AESKrypto().Encrypt("savedata"), new AESKrypto().Encrypt("savedata"));
+    }
+}

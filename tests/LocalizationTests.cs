@@ -1,0 +1,35 @@
+using I2.Loc;
+using Xunit;
+
+// Job 28: the game's terms are shown in the current language; the options' flags switch it, and it is kept.
+[Collection("engine")]
+public class LocalizationTests
+{
+    const string Popup = "PopupCanvas/PopupManager/DailyBonusPopup";
+
+    [Fact]
+    public void FlagSwitchesTheTermsShownAndTheLanguageIsKept()
+    {
+        var player = Player.Returning();
+        player.Do("wait 0.3");
+        Assert.Contains(Popup + "/Day1/Name: Today", player.Screen());
+        player.Do("click " + Popup + "/Claim");
+
+        player.Do("click Menu/MainMenu/Options");
+        player.Do("wait 0.5");
+        player.Do("click Menu/Options/Languages");
+        player.Do("click Menu/Options/LanguagesPanel/Czech");
+        Assert.Equal("Czech", LocalizationManager.CurrentLanguage);
+
+        player.Do("click Menu/Options/Back");
+        player.Do("wait 0.5");
+        player.Do("click Menu/MainMenu/DailyBonus");
+        player.Do("wait 0.3");
+        // The language file holds English alone: a language without its column shows the English text.
+        Assert.Contains(Popup + "/Day1/Name: Today", player.Screen());
+
+        player.Restart();
+        Assert.Equal("Czech", LocalizationManager.CurrentLanguage);
+        Assert.Equal("Tomorrow", ScriptLocalization.Get("TOMORROW"));
+    }
+}
