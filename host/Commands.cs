@@ -69,11 +69,10 @@ public class Commands
 
     static string Click(GameObject go)
     {
-        var handlers = go.GetComponents<IPointerClickHandler>();
-        if (handlers.Length == 0) return "nothing to click at " + PathOf(go.transform);
-        foreach (var handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+        // A touch: it reaches the object only where the screen takes touches (canvas groups, raycasters).
+        bool clicked = EventSystem.current.Click(go);
         Engine.Frames(1);
-        return "";
+        return clicked ? "" : "nothing to click at " + PathOf(go.transform);
     }
 
     // A pad press: the button is down for one frame (the game's PadController reads it), and the input

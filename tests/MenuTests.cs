@@ -31,7 +31,9 @@ public class MenuTests
     static Player InStore(Player player, int centredCar)
     {
         Go(player, "Menu/MainMenu/Store");
-        Go(player, Cars + "Car" + centredCar, 1.5f);
+        // A card already in the centre takes no click: its own buttons do.
+        player.Do("click " + Cars + "Car" + centredCar);
+        player.Do("wait 1.5");
         return player;
     }
 
