@@ -17,6 +17,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && owner != null && owner.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return m_Enabled && attachedTo != null && attachedTo.activeInHierarchy; } }
     }
 }

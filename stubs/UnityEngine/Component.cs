@@ -5,19 +5,19 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        [NonSerialized] internal GameObject owner;
+        [NonSerialized] internal GameObject attachedTo;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner != null ? owner.transform : null; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
+        public GameObject gameObject { get { return attachedTo; } }
+        public Transform transform { get { return attachedTo != null ? attachedTo.transform : null; } }
+        public string tag { get { return attachedTo.tag; } set { attachedTo.tag = value; } }
+        public bool CompareTag(string tag) { return attachedTo.CompareTag(tag); }
 
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
+        public T GetComponent<T>() { return attachedTo.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return attachedTo.GetComponent(type); }
+        public T[] GetComponents<T>() { return attachedTo.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return attachedTo.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return attachedTo.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return attachedTo.GetComponentInParent<T>(); }
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { attachedTo.SendMessage(methodName, value, options); }
     }
 }

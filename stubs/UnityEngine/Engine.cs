@@ -127,7 +127,7 @@ namespace UnityEngine
             foreach (var c in ordered)
             {
                 var mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed && !mb.awoken && mb.owner.activeInHierarchy) Awaken(mb);
+                if (mb != null && !mb.destroyed && !mb.awoken && mb.attachedTo.activeInHierarchy) Awaken(mb);
             }
         }
 
@@ -148,7 +148,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c.owner.isAsset) { c.isAsset = true; pending.Add(c); return; }
+            if (c.attachedTo.isAsset) { c.isAsset = true; pending.Add(c); return; }
             var mb = c as MonoBehaviour;
             if (mb != null)
             {
@@ -157,14 +157,14 @@ namespace UnityEngine
                 behaviours.Insert(at, mb);
             }
             if (suspended > 0) { pending.Add(c); return; }
-            if (mb != null && mb.owner.activeInHierarchy) Awaken(mb);
+            if (mb != null && mb.attachedTo.activeInHierarchy) Awaken(mb);
         }
 
         static void Awaken(MonoBehaviour mb)
         {
             mb.awoken = true;
             Call(mb, "Awake");
-            if (mb.enabled && !mb.destroyed && mb.owner.activeInHierarchy) Call(mb, "OnEnable");
+            if (mb.enabled && !mb.destroyed && mb.attachedTo.activeInHierarchy) Call(mb, "OnEnable");
         }
 
         internal static void ActivationChanged(GameObject go, bool wasActive)
@@ -203,7 +203,7 @@ namespace UnityEngine
         internal static void EnabledChanged(Behaviour b)
         {
             var mb = b as MonoBehaviour;
-            if (mb == null || !mb.awoken || mb.destroyed || suspended > 0 || !mb.owner.activeInHierarchy) return;
+            if (mb == null || !mb.awoken || mb.destroyed || suspended > 0 || !mb.attachedTo.activeInHierarchy) return;
             Call(mb, mb.enabled ? "OnEnable" : "OnDisable");
         }
 
@@ -221,7 +221,7 @@ namespace UnityEngine
                 return;
             }
             var c = obj as Component;
-            if (c is Transform) { DestroyNow(c.owner); return; }
+            if (c is Transform) { DestroyNow(c.attachedTo); return; }
             if (c != null)
             {
                 var mb = c as MonoBehaviour;
@@ -232,7 +232,7 @@ namespace UnityEngine
                     if (mb.awoken) Call(mb, "OnDestroy");
                     behaviours.Remove(mb);
                 }
-                c.owner.components.Remove(c);
+                c.attachedTo.components.Remove(c);
             }
             obj.destroyed = true;
         }
@@ -314,7 +314,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsNotSerialized || f.IsLiteral) return false;
+            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral) return false;
             if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
             return IsSerializableType(f.FieldType);
         }
@@ -467,7 +467,7 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            if (!owner.owner.activeInHierarchy)
+            if (!owner.attachedTo.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
@@ -528,13 +528,13 @@ namespace UnityEngine
         public static void Pause(bool paused)
         {
             foreach (var mb in behaviours.ToArray())
-                if (mb.awoken && !mb.destroyed && mb.owner.activeInHierarchy) Call(mb, "OnApplicationPause", paused);
+                if (mb.awoken && !mb.destroyed && mb.attachedTo.activeInHierarchy) Call(mb, "OnApplicationPause", paused);
         }
 
         internal static void Quit()
         {
             foreach (var mb in behaviours.ToArray())
-                if (mb.awoken && !mb.destroyed && mb.owner.activeInHierarchy) Call(mb, "OnApplicationQuit");
+                if (mb.awoken && !mb.destroyed && mb.attachedTo.activeInHierarchy) Call(mb, "OnApplicationQuit");
             PlayerPrefs.Save();
             quitRequested = true;
         }

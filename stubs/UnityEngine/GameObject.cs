@@ -53,7 +53,7 @@ namespace UnityEngine
 
         internal void Attach(Component component)
         {
-            component.owner = this;
+            component.attachedTo = this;
             components.Add(component);
         }
 
@@ -77,7 +77,7 @@ namespace UnityEngine
         {
             if (transformValue is RectTransform) return;
             var old = transformValue;
-            var rect = new RectTransform { owner = this, parentValue = old.parentValue, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
+            var rect = new RectTransform { attachedTo = this, parentValue = old.parentValue, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
             if (old.parentValue != null) old.parentValue.children[old.parentValue.children.IndexOf(old)] = rect;
             foreach (var child in old.children) { child.parentValue = rect; rect.children.Add(child); }
             components[components.IndexOf(old)] = rect;

@@ -14,8 +14,8 @@ namespace UnityEngine
 
         public string name
         {
-            get { var c = this as Component; return c != null && c.owner != null ? c.owner.name : objectName; }
-            set { var c = this as Component; if (c != null && c.owner != null) c.owner.name = value; else objectName = value ?? ""; }
+            get { var c = this as Component; return c != null && c.attachedTo != null ? c.attachedTo.name : objectName; }
+            set { var c = this as Component; if (c != null && c.attachedTo != null) c.attachedTo.name = value; else objectName = value ?? ""; }
         }
         public HideFlags hideFlags { get; set; }
 
