@@ -3,6 +3,5 @@ public enum SkinState
 {
     locked,
     unlocked,
-    bought,
-    earlyAccess
+    bought
 }
