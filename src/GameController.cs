@@ -133,7 +133,7 @@ public class GameController : Singleton<GameController>, IGameController
 
         if (!GameStateManager.gameStarted)
         {
-            if (guiGame.allowInputs && IsTapToRide())
+            if (guiGame.allowInputs && !guiGame.pauseScreen.gameObject.activeSelf && IsTapToRide())
             {
                 StartRide();
             }

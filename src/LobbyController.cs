@@ -40,6 +40,8 @@ public class LobbyController : Singleton<LobbyController>
 
 	private void Start()
 	{
+		if (uiMainBar == null)
+			return;
 		powerUpPanel.SetActive(false);
 		uiMainBar.Visibility = true;
 		uiMainBar.UpdateCoins(false, false);
@@ -113,7 +115,7 @@ public class LobbyController : Singleton<LobbyController>
 	{
 		if (seated)
 			Singleton<MultiplayerPowerUpManager>.Instance.SelectFocusOnScreen();
-		if (Controller.selectedGameObject == null)
+		if (Controller.selectedGameObject == null && uiMainBar != null)
 			Controller.selectedGameObject = uiMainBar.buttonBack;
 	}
 
@@ -231,6 +233,7 @@ public class LobbyController : Singleton<LobbyController>
 	private void StartMatch()
 	{
 		matchStarting = true;
+		powerUpPanel.SetActive(false);
 		if (PhotonNetwork.isMasterClient)
 		{
 			Hashtable props = new Hashtable();

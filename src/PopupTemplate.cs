@@ -57,6 +57,11 @@ public class PopupTemplate : MonoBehaviour
             yield return null;
         }
 
+        if (alpha == 1f && Controller.selectedGameObject != null && !Controller.selectedGameObject.transform.IsChildOf(transform))
+        {
+            Controller.selectedGameObject = startFocus;
+        }
+
         if (alpha == 0f)
         {
             fading = null;

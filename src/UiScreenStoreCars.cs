@@ -150,7 +150,14 @@ public class UiScreenStoreCars : UiScreen
     {
         for (int i = 0; i < cars.Count; i++)
         {
-            cars[i].InitAsStoreItem(cars[i].currentCarIndex, i);
+            if (isSkinMode && cars[i] == CenteredCar)
+            {
+                cars[i].SetSkinVisual();
+            }
+            else
+            {
+                cars[i].InitAsStoreItem(cars[i].currentCarIndex, i);
+            }
         }
     }
 

@@ -219,6 +219,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void BlueprintsUnlockASkinThenCoinsBuyItAtItsPrice()
+    {
+        var player = InStore(Player.Returning(), 0);
+        Data.blueprints = (SecuredInt)10;
+        Go(player, Cars + "Car0/Info/Skins", 1.5f);
+        player.Do("click " + Cars + "Car0/Info/Blueprints/Unlock");
+        player.Do("wait 0.3");
+        player.Do("click " + Popups + "UnlockItemCarPopup/Confirm");
+        player.Do("wait 0.5");
+        Assert.Equal(8, (int)Data.blueprints);
+        Assert.Equal(SkinState.unlocked, Car(0).skinSettings[0].state);
+        Assert.Contains(Cars + "Car0/Info/Unlocked/Price: 200", player.Screen());
+        player.Do("click " + Cars + "Car0/Info/Unlocked/Buy");
+        Assert.Equal(1800, (int)Data.coins);
+        Assert.Equal(SkinState.bought, Car(0).skinSettings[0].state);
+    }
+
+    [Fact]
     public void TooFewCoinsLeadToTheCoinStoreAndTooFewBlueprintsToAPopup()
     {
         var player = InStore(Player.Returning(), 2);
@@ -465,5 +483,24 @@ public class MenuTests
         Assert.True(Commands.Find(Cars + "Car1/Info/Outline").activeSelf);
         player.Do("pad submit");
         Assert.Equal(CarState.bought, Car(1).state);
+    }
+
+    [Fact]
+    public void APopupOpenedWithTheLobbyTakesThePadFocus()
+    {
+        var player = Player.Returning();
+        player.Do("click " + Popups + "DailyBonusPopup/BigPicture");
+        player.Do("click " + Popups + "DailyBonusPopup/Claim");
+        player.Do("wait 0.5");
+        Data.gotFreeCarLevel10 = true;
+        Data.gotFreeCarLevel10CarIndex = 3;
+        player.Do("pad down");
+        player.Do("pad submit");
+        player.Do("wait 1");
+        Assert.Equal(Popups + "FreeCarPopup/Ok", Commands.PathOf(Controller.selectedGameObject.transform));
+        player.Do("pad submit");
+        player.Do("wait 2");
+        Assert.Equal(8, (int)Data.battery);
+        Assert.StartsWith("[Menu]", player.Screen());
     }
 }

@@ -260,6 +260,26 @@ public class RideTests
     }
 
     [Fact]
+    public void ATapOnThePauseScreenBeforeTheRideDoesNotStartIt()
+    {
+        var player = Tutorial();
+        player.Do("wait 1");
+        Input.SetKey(KeyCode.Escape, true);
+        player.Do("frames 1");
+        Input.SetKey(KeyCode.Escape, false);
+        player.Do("tap");
+        player.Do("wait 2");
+        Assert.Contains("Canvas/Pause/Title: PAUSED", player.Screen());
+        Assert.False(GameStateManager.gameStarted);
+        player.Do("click Canvas/Pause/ResumeButton");
+        player.Do("tap");
+        player.Do("wait 1");
+        Assert.True(GameStateManager.gameStarted);
+        Assert.DoesNotContain("TAP TO RIDE", player.Screen());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TooFewCoinsForTheLastSaveLeaveItOpenAndTheCoinsUntouched()
     {
         var player = Tutorial();
