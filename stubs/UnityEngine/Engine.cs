@@ -1,5 +1,4 @@
-// Stand-in for the Unity player loop (Unity engine): object lifetime, script calls in Unity's order, coroutines,
-// scene loading through the builders that the host registers, Instantiate and the serializer's defaults.
+// Stand-in for the Unity player loop (Unity engine): lifetime, script calls in order, coroutines, scene loading, Instantiate, the serializer's defaults.
 using System;
 using System.Collections;
 using System.Collections.Generic;

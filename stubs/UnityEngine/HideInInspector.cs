@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.HideInInspector (Unity engine): an editor hint; no effect here.
+// Stand-in for UnityEngine.HideInInspector (Unity engine): an editor hint; an engine-type field it hides gets no blank placeholder.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SerializeField (Unity engine): marks a field as saved; no effect here.
+// Stand-in for UnityEngine.SerializeField (Unity engine): marks a private field as saved: Instantiate copies it, a scene's defaults fill it.
 using System;
 
 namespace UnityEngine
