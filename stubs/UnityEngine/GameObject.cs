@@ -137,7 +137,8 @@ namespace UnityEngine
                 var method = Engine.FindMethod(c.GetType(), methodName, 1) ?? Engine.FindMethod(c.GetType(), methodName, 0);
                 if (method == null) continue;
                 received = true;
-                method.Invoke(c, method.GetParameters().Length == 1 ? new[] { value } : null);
+                try { method.Invoke(c, method.GetParameters().Length == 1 ? new[] { value } : null); }
+                catch (Exception e) { Engine.Report(e); }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");

@@ -27,9 +27,8 @@ namespace UnityEngine
         static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn) return an && bn;
-            return ReferenceEquals(a, b);
+            if ((object)a != null && (object)b != null) return ReferenceEquals(a, b);
+            return IsNull(a) && IsNull(b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
