@@ -14,6 +14,7 @@ public class Car : MonoBehaviour
     public float fuelPerSecond = 4f;
     public float brushSize = 3f;
     public float pickupRadius = 1.5f;
+    public float damagePerHit = 0.25f;
 
     [HideInInspector] public bool isLocal;
     [HideInInspector] public bool slowingDown;
@@ -113,6 +114,18 @@ public class Car : MonoBehaviour
         health = Mathf.Clamp01(health + amount);
     }
 
+    /// <summary>
+    /// A hit on another car costs damagePerHit of the health; at no health the car stops as out of fuel.
+    /// </summary>
+    void OnCollisionEnter(Collision c)
+    {
+        GameObject other = c.collider.gameObject;
+        if (other.CompareTag("Civil") || other.CompareTag("Enemy") || other.CompareTag("Player"))
+        {
+            AddHealth(-damagePerHit);
+        }
+    }
+
     public bool IsAnyPowerupWorthSnapshotActive()
     {
         PowerUpManager.PuReturn powerUp = Singleton<PowerUpManager>.Instance.GetActivePowerUps();
@@ -164,7 +177,7 @@ public class Car : MonoBehaviour
 
     void CheckFuel()
     {
-        if (fuel > 0f || outOfFuel)
+        if (fuel > 0f && health > 0f || outOfFuel)
         {
             return;
         }

@@ -206,7 +206,7 @@ public class GameController : Singleton<GameController>, IGameController
     }
 
     /// <summary>
-    /// Called by the car at no fuel: it rolls to a stop, then the last-save screen is offered.
+    /// Called by the car at no fuel or no health: it rolls to a stop, then the last-save screen is offered.
     /// </summary>
     public void OutOfFuel()
     {
@@ -226,7 +226,7 @@ public class GameController : Singleton<GameController>, IGameController
         {
             yield return null;
         }
-        if (!gameOver && carScript.CurrentFuel <= 0f && !guiGame.LastSaveIsShowing())
+        if (!gameOver && (carScript.CurrentFuel <= 0f || carScript.Health <= 0f) && !guiGame.LastSaveIsShowing())
         {
             guiGame.uiScreenLastSave.Show();
         }

@@ -198,6 +198,47 @@ public class RideTests
     }
 
     [Fact]
+    public void ATrafficCarHitDamagesTheCarAndDerailsItEnoughHitsStopTheCarUntilTheLastSaveRepairsIt()
+    {
+        var player = Player.Returning();
+        Settings.LevelPreferences.BuyMap();
+        player.Restart();
+        // These draws bring a traffic car onto the loop's south edge, where the car turns west against it.
+        UnityEngine.Random.InitState(8);
+        Play(player, "Map1");
+        player.Do("tap");
+        player.Do("wait 1");
+        player.Do("steer left");
+        player.Do("wait 0.75");
+        player.Do("steer none");
+        player.Do("wait 0.5");
+        Assert.Contains("Canvas/Hud/Damage/Value: 25%", player.Screen());
+        var traffic = Player.Find<WaypointCarFollow>();
+        var at = traffic.MyTransform.position;
+        player.Do("wait 1");
+        Assert.Equal(at, traffic.MyTransform.position);
+
+        // Three more hits on it: no health left, the car stops as out of fuel.
+        var car = Ride.CarScript.transform;
+        for (int i = 0; i < 3; i++)
+        {
+            car.position = Vector3.zero;
+            player.Do("frames 1");
+            car.position = at;
+            player.Do("frames 1");
+        }
+        player.Do("wait 5");
+        Assert.Contains("Canvas/LastSave/Panel/Price/Value: 50", player.Screen());
+        player.Do("click Canvas/LastSave/Panel/BuyButton");
+        player.Do("wait 1");
+        Assert.Contains("Canvas/Hud/Damage/Value: 0%", player.Screen());
+        var from = car.position;
+        player.Do("wait 1");
+        Assert.NotEqual(from, car.position);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void PowerUpAppearsOnTheStreetRunsForItsTimeInTheHudSlotAndALeftOneRunsOut()
     {
         var player = Player.Returning();

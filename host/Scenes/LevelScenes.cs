@@ -8,6 +8,7 @@ using UnityEngine;
 public static class LevelScenes
 {
     public const float CityHalfSize = 20f;
+    public static readonly Vector3 CarSize = new Vector3(1.5f, 1f, 3f);
 
     public static void Register()
     {
@@ -29,11 +30,13 @@ public static class LevelScenes
         BuildCity<RouteController>(new GameObject("City"), number);
     }
 
-    // The player's car as its prefab: the car, and the sensor that colours the civil cars it touches.
+    // The player's car as its prefab: a body that physics moves, the car, and the sensor that colours the civil
+    // cars it touches.
     static GameObject PlayerCar()
     {
         var car = new GameObject("Car");
-        car.AddComponent<BoxCollider>();
+        car.AddComponent<Rigidbody>();
+        car.AddComponent<BoxCollider>().size = CarSize;
         car.AddComponent<Car>();
         car.AddComponent<ColliderSendMessage>();
         return car;
@@ -140,7 +143,7 @@ public static class LevelScenes
     {
         car.tag = "Civil";
         car.AddComponent<Rigidbody>().isKinematic = true;
-        car.AddComponent<BoxCollider>();
+        car.AddComponent<BoxCollider>().size = CarSize;
         car.AddComponent<AudioSource>();
         car.AddComponent<ScaleObject>();
         return car;

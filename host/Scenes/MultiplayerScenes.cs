@@ -108,12 +108,14 @@ public static class MultiplayerScenes
         }
     }
 
-    // The car that PhotonNetwork.Instantiate makes for each player: tagged "Player", so that it collects.
+    // The car that PhotonNetwork.Instantiate makes for each player: tagged "Player", so that it collects, on a body
+    // that physics moves.
     static GameObject NetworkedCar()
     {
         var car = new GameObject("Car");
         car.tag = "Player";
-        car.AddComponent<BoxCollider>();
+        car.AddComponent<Rigidbody>();
+        car.AddComponent<BoxCollider>().size = LevelScenes.CarSize;
         car.AddComponent<PhotonView>();
         car.AddComponent<Car>();
         return car;

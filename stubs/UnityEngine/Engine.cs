@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
+        static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -491,8 +492,11 @@ namespace UnityEngine
                     if (routine != null && !mb.destroyed) StartCoroutine(mb, routine, "Start");
                 }
             foreach (var name in new[] { "FixedUpdate", "Update" })
+            {
+                if (name == "Update") Collide();
                 foreach (var mb in behaviours.ToArray())
                     if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, name);
+            }
             StepCoroutines(false);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
@@ -507,6 +511,48 @@ namespace UnityEngine
                 op.isDone = true;
             }
             Input.EndFrame();
+        }
+
+        // Collisions: two colliders that are not triggers begin to overlap (their boxes in the ground plane), one of
+        // them on a body that physics moves; each side gets OnCollisionEnter once for the contact. No forces.
+        static void Collide()
+        {
+            var colliders = new List<Collider>();
+            foreach (var o in FindLive(typeof(Collider)))
+                if (((Collider)o).enabled && !((Collider)o).isTrigger) colliders.Add((Collider)o);
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody bodyA = a.GetComponentInParent<Rigidbody>(), bodyB = b.GetComponentInParent<Rigidbody>();
+                    if (bodyA == bodyB || !(bodyA != null && !bodyA.isKinematic || bodyB != null && !bodyB.isKinematic) || !Overlap(a, b)) continue;
+                    var pair = new KeyValuePair<Collider, Collider>(a, b);
+                    now.Add(pair);
+                    if (touching.Contains(pair)) continue;
+                    Vector3 pa = a.transform.position, pb = b.transform.position, point = (pa + pb) * 0.5f;
+                    Vector3 normal = new Vector3(pa.x - pb.x, 0f, pa.z - pb.z).normalized;
+                    a.gameObject.SendMessage("OnCollisionEnter", new Collision(b, new ContactPoint(point, normal)), SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage("OnCollisionEnter", new Collision(a, new ContactPoint(point, -normal)), SendMessageOptions.DontRequireReceiver);
+                }
+            touching = now;
+        }
+
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector2 ea = Extent(a), eb = Extent(b);
+            Vector3 d = a.transform.position - b.transform.position;
+            return Math.Abs(d.x) < ea.x + eb.x && Math.Abs(d.z) < ea.y + eb.y;
+        }
+
+        // The half size in x and z of the box, turned with its transform, that holds the collider.
+        static Vector2 Extent(Collider c)
+        {
+            var box = c as BoxCollider;
+            Vector3 half = Vector3.Scale(box != null ? box.size : Vector3.one, c.transform.lossyScale) * 0.5f;
+            double yaw = c.transform.eulerAngles.y * Mathf.Deg2Rad;
+            float cos = (float)Math.Abs(Math.Cos(yaw)), sin = (float)Math.Abs(Math.Sin(yaw));
+            return new Vector2(cos * half.x + sin * half.z, sin * half.x + cos * half.z);
         }
 
         static void StepCoroutines(bool endOfFrame)
@@ -543,7 +589,7 @@ namespace UnityEngine
             // Objects made while the others are torn down (a singleton asked for in OnDestroy) go too.
             for (int pass = 0; pass < 10 && live.Count > 0; pass++)
                 foreach (var go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
-            live.Clear(); behaviours.Clear(); running.Clear(); toDestroy.Clear(); loads.Clear(); scenes.Clear();
+            live.Clear(); behaviours.Clear(); running.Clear(); touching.Clear(); toDestroy.Clear(); loads.Clear(); scenes.Clear();
             executionOrder.Clear(); Errors.Clear(); pending.Clear();
             activeScene = ""; quitRequested = false; Time.timeScale = 1f;
         }
