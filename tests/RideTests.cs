@@ -33,6 +33,18 @@ public class RideTests
         player.Do("wait 3");
     }
 
+    // Level 1, bought, from the lobby. The traffic's spawn time and start are drawn at random: the same draws
+    // each run from the seed.
+    static Player Level1(int seed)
+    {
+        var player = Player.Returning();
+        Settings.LevelPreferences.BuyMap();
+        player.Restart();
+        UnityEngine.Random.InitState(seed);
+        Play(player, "Map1");
+        return player;
+    }
+
     // Up the street, a U-turn and back down: the tutorial's first goal (10%) is painted. The fuel runs out
     // and the last save is given up: the meters screen shows. (The after-screen follows within 13 s.)
     static void RideUpAndBack(Player player)
@@ -163,13 +175,8 @@ public class RideTests
     [Fact]
     public void CivilCarsRoamAndFollowTheRouteErasingUntilThePlayersCarTouchesThem()
     {
-        var player = Player.Returning();
-        Settings.LevelPreferences.BuyMap();
-        player.Restart();
-        // The traffic's spawn time and start are drawn at random: the same draws each run (a traffic car
-        // that meets the player's car on the street turns to the player's paint at once).
-        UnityEngine.Random.InitState(3);
-        Play(player, "Map1");
+        // A traffic car that meets the player's car on the street would turn to the player's paint at once.
+        var player = Level1(3);
         Assert.StartsWith("[Level1]", player.Screen());
 
         // Up the street and off the city's north edge: from here on only the civil cars change the paint.
@@ -200,12 +207,8 @@ public class RideTests
     [Fact]
     public void ATrafficCarHitDamagesTheCarAndDerailsItEnoughHitsStopTheCarUntilTheLastSaveRepairsIt()
     {
-        var player = Player.Returning();
-        Settings.LevelPreferences.BuyMap();
-        player.Restart();
         // These draws bring a traffic car onto the loop's south edge, where the car turns west against it.
-        UnityEngine.Random.InitState(8);
-        Play(player, "Map1");
+        var player = Level1(8);
         player.Do("tap");
         player.Do("wait 1");
         player.Do("steer left");
