@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -15,6 +16,10 @@ public class Car : MonoBehaviour
     public float brushSize = 3f;
     public float pickupRadius = 1.5f;
     public float damagePerHit = 0.25f;
+    public float magnetRadiusFactor = 3f;
+    public float brushUPSizeFactor = 2f;
+    public float micromachineScale = 0.5f;
+    public float turboSpeedFactor = 1.5f;
 
     [HideInInspector] public bool isLocal;
     [HideInInspector] public bool slowingDown;
@@ -32,6 +37,10 @@ public class Car : MonoBehaviour
     private bool gridUpdate = true;
     private bool outOfFuel;
     private GameObject nicknameObject;
+    private float baseMaxSpeed;
+    private float baseBrushSize;
+    private float basePickupRadius;
+    private Vector3 baseScale;
 
     public CarCamera CarCamera { get; set; }
 
@@ -53,7 +62,12 @@ public class Car : MonoBehaviour
     void Awake()
     {
         myTransform = transform;
+        fuelCapacity += fuelCapacity * Singleton<AchievementsPreferences>.Instance.GetAchievementValue(AchievementType.fuelUpgrade) / 100f;
         fuel = fuelCapacity;
+        baseMaxSpeed = maxSpeed;
+        baseBrushSize = brushSize;
+        basePickupRadius = pickupRadius;
+        baseScale = myTransform.localScale;
         myCollider = GetComponent<Collider>();
         if (myCollider == null)
         {
@@ -141,6 +155,7 @@ public class Car : MonoBehaviour
 
         if (isLocal)
         {
+            ApplyPowerUps();
             Drive();
             CheckFuel();
             CheckPickups();
@@ -155,6 +170,28 @@ public class Car : MonoBehaviour
         {
             Singleton<MaskCamera>.Instance.UpdateGrid(myTransform.position, Vector2.one * brushSize, true);
         }
+    }
+
+    /// <summary>
+    /// While a power-up of the car's team runs, CashOMagnet widens the pickups, BrushUP the brush and
+    /// Micromachine shrinks the car, each more by its size bonus; Turbo raises the top speed.
+    /// </summary>
+    void ApplyPowerUps()
+    {
+        int team = Singleton<GameControllerManager>.Instance.GameController.IsMultiplayer ? Singleton<MultiplayerData>.Instance.localTeam : 0;
+        List<PowerUpType> running = new List<PowerUpType>();
+        foreach (PowerUpManager.RunningPuData powerUp in Singleton<PowerUpManager>.Instance.activePowerUps)
+        {
+            if (powerUp.team == team)
+            {
+                running.Add(powerUp.type);
+            }
+        }
+        AchievementsPreferences achievements = Singleton<AchievementsPreferences>.Instance;
+        pickupRadius = running.Contains(PowerUpType.CashOMagnet) ? basePickupRadius * magnetRadiusFactor * (1f + achievements.GetAchievementValue(AchievementType.magnetSizeBonus)) : basePickupRadius;
+        brushSize = running.Contains(PowerUpType.BrushUP) ? baseBrushSize * brushUPSizeFactor * (1f + achievements.GetAchievementValue(AchievementType.brushUPSizeBonus)) : baseBrushSize;
+        myTransform.localScale = running.Contains(PowerUpType.Micromachine) ? baseScale * micromachineScale / (1f + achievements.GetAchievementValue(AchievementType.micromachineSizeBonus)) : baseScale;
+        maxSpeed = running.Contains(PowerUpType.Turbo) ? baseMaxSpeed * turboSpeedFactor : baseMaxSpeed;
     }
 
     void Drive()

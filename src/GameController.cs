@@ -188,7 +188,8 @@ public class GameController : Singleton<GameController>, IGameController
 
     public void CollectCoin(int value)
     {
-        coinsCollected += value + Mathf.FloorToInt(value * Singleton<GameSettings>.Instance.GetCoinBonusPercentage());
+        coinsCollected += value + Mathf.FloorToInt(value * Singleton<GameSettings>.Instance.GetCoinBonusPercentage())
+            + Mathf.FloorToInt(value * Singleton<AchievementsPreferences>.Instance.GetAchievementValue(AchievementType.coinUpgrade) / 100f);
         Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.ClaimCoin);
     }
 

@@ -69,7 +69,7 @@ public class RideTests
         player.Do("tap");
         player.Do("wait 5");
         Assert.DoesNotContain("TAP TO RIDE", player.Screen());
-        Assert.Equal(new[] { 10, 1, 5 }, new[] { Ride.CoinsCollected, Ride.BlueprintsCollected, Ride.FuelCollected });
+        Assert.Equal(new[] { 100, 1, 5 }, new[] { Ride.CoinsCollected, Ride.BlueprintsCollected, Ride.FuelCollected });
         var painted = MaskCamera.Instance.PercentCompleted;
         Assert.InRange(painted, 4f, 10f);
         Assert.Contains("Canvas/Hud/Paint/Value: " + (int)painted + "%", player.Screen());
@@ -149,10 +149,10 @@ public class RideTests
         Assert.InRange(meters, 150, 400);
         Assert.Equal(meters, (int)Data.totalMetersTraveled);
         var screen = player.Screen();
-        Assert.Contains("Canvas/After/Coins: +10", screen);
+        Assert.Contains("Canvas/After/Coins: +100", screen);
         Assert.Contains("Canvas/After/Blueprints: +1", screen);
         Assert.Contains("Canvas/After/Goals/Goal1/Layout/CoinValue: +100", screen);
-        Assert.Contains("Canvas/After/MainBar/Coins/Value: 2,110", screen);
+        Assert.Contains("Canvas/After/MainBar/Coins/Value: 2,200", screen);
         Assert.Contains("Canvas/After/CarForSale/Name: Buggy", screen);
         Assert.Contains("Canvas/After/CarForSale/Price: 1,500", screen);
         Assert.True(Settings.LevelPreferences.levelSettings[0].rewards[0].isRewarded);
@@ -166,7 +166,7 @@ public class RideTests
         Assert.Equal(GameSettings.TutorialState.Done, Data.tutorial.state);
 
         player.Restart();
-        Assert.Equal(2110, (int)Data.coins);
+        Assert.Equal(2200, (int)Data.coins);
         Assert.Equal(1, (int)Data.blueprints);
         Assert.Equal(meters, (int)Data.totalMetersTraveled);
         Assert.Empty(Engine.Errors);
@@ -242,7 +242,25 @@ public class RideTests
     }
 
     [Fact]
-    public void PowerUpAppearsOnTheStreetRunsForItsTimeInTheHudSlotAndALeftOneRunsOut()
+    public void CoinAndFuelUpgradesPayMoreAndFillMoreOfTheTankThatTheCarsCardShows()
+    {
+        var player = Player.Returning();
+        var achievements = Player.Find<AchievementsPreferences>().achievementSettings;
+        achievements.First(a => a.type == AchievementType.coinUpgrade).state = AchievementState.claimed;
+        achievements.First(a => a.type == AchievementType.fuelUpgrade).state = AchievementState.claimed;
+        Settings.CarPreferences.FreeCar(5);
+        player.Restart();
+        Play(player);
+        player.Do("tap");
+        player.Do("wait 5");
+        // 10 coins of 10, each 10% more; the Monster's full tank, 10% more.
+        Assert.Equal(110, Ride.CoinsCollected);
+        Assert.Equal(220f, Ride.CarScript.fuelCapacity);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void PowerUpAppearsOnTheStreetRunsForItsTimeInTheHudSlotWhileItActsAndALeftOneRunsOut()
     {
         var player = Player.Returning();
         var achievements = Player.Find<AchievementsPreferences>();
@@ -260,10 +278,20 @@ public class RideTests
         var manager = Player.Find<PowerUpManager>();
         Assert.Equal(PowerUpType.CashOMagnet, manager.activePowerUps.Single().type);
         Assert.Matches("Canvas/Hud/PowerUp/Slot/Time: [34]", player.Screen());
+        // The magnet picks up a coin 3 m off the car's line; once it is over, such a coin stays.
+        var car = Ride.CarScript.transform;
+        var coin = Player.Find<CollectableManager>().coinPrefab;
+        var coins = Ride.CoinsCollected;
+        UnityEngine.Object.Instantiate(coin, car.position + car.forward * 4f + car.right * 3f, Quaternion.identity);
+        player.Do("wait 1");
+        Assert.Equal(coins + 10, Ride.CoinsCollected);
 
-        player.Do("wait 5");
+        player.Do("wait 4");
         Assert.Empty(manager.activePowerUps);
         Assert.DoesNotContain("Canvas/Hud/PowerUp/Slot", player.Screen());
+        UnityEngine.Object.Instantiate(coin, car.position + car.forward * 4f + car.right * 3f, Quaternion.identity);
+        player.Do("wait 1");
+        Assert.Equal(coins + 10, Ride.CoinsCollected);
         var left = Player.Find<PowerUp>();
         Assert.NotNull(left);
         player.Do("wait 10");
@@ -285,7 +313,7 @@ public class RideTests
         RideUpAndBack(player);
         Assert.Contains("Canvas/Meters/DailyTask: 100 m / 100 m", player.Screen());
         player.Do("wait 13");
-        Assert.Equal(2000 + 200 + 10 + 100, (int)Data.coins);
+        Assert.Equal(2000 + 200 + 100 + 100, (int)Data.coins);
         Assert.False(task.IsAvailable);
         Assert.InRange(task.RemainingTime.TotalHours, 11.9, 12);
         Assert.Equal(1, task.RewardIndex);
@@ -345,7 +373,7 @@ public class RideTests
         var player = Tutorial();
         RideUpAndBack(player);
         player.Do("wait 13");
-        Assert.Equal(2110, (int)Data.coins);
+        Assert.Equal(2200, (int)Data.coins);
         player.Do("click Canvas/After/Result/MenuButton");
         player.Do("wait 2");
         player.Do("click Menu/Bar/Home");
@@ -353,8 +381,8 @@ public class RideTests
         Play(player);
         RideUpAndBack(player);
         player.Do("wait 13");
-        Assert.Equal(2120, (int)Data.coins);
-        Assert.Contains("Canvas/After/MainBar/Coins/Value: 2,120", player.Screen());
+        Assert.Equal(2300, (int)Data.coins);
+        Assert.Contains("Canvas/After/MainBar/Coins/Value: 2,300", player.Screen());
         Assert.Empty(Engine.Errors);
     }
 
@@ -371,7 +399,7 @@ public class RideTests
         Assert.DoesNotContain("PAUSED", player.Screen());
         player.Do("wait 13");
         Assert.DoesNotContain("Canvas/LastSave", player.Screen());
-        Assert.Equal(2010, (int)Data.coins);
+        Assert.Equal(2100, (int)Data.coins);
         Assert.Equal(1, (int)Data.blueprints);
         Assert.InRange((int)Data.totalMetersTraveled, 20, 40);
         Assert.False(Settings.LevelPreferences.levelSettings[0].rewards[0].isRewarded);

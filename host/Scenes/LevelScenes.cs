@@ -9,6 +9,8 @@ public static class LevelScenes
 {
     public const float CityHalfSize = 20f;
     public static readonly Vector3 CarSize = new Vector3(1.5f, 1f, 3f);
+    // The fuel of a car whose card shows a full fuel bar.
+    public const float FullTank = 200f;
 
     public static void Register()
     {
@@ -22,22 +24,25 @@ public static class LevelScenes
 
     static void Level(int number)
     {
-        var car = Engine.Prefab(PlayerCar);
-        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings) Resources.Register(settings.resourceName, car);
+        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings)
+        {
+            var car = settings;
+            Resources.Register(car.resourceName, Engine.Prefab(() => PlayerCar(car)));
+        }
 
         var controller = new GameObject("GameController").AddComponent<GameController>();
         controller.spawnPoint = Thing("Spawn", controller.transform, new Vector3(0f, 0f, 2f - CityHalfSize));
         BuildCity<RouteController>(new GameObject("City"), number);
     }
 
-    // The player's car as its prefab: a body that physics moves, the car, and the sensor that colours the civil
-    // cars it touches.
-    static GameObject PlayerCar()
+    // A car's prefab: a body that physics moves, the car with the fuel its card shows, and the sensor that colours
+    // the civil cars it touches.
+    static GameObject PlayerCar(CarSettings settings)
     {
         var car = new GameObject("Car");
         car.AddComponent<Rigidbody>();
         car.AddComponent<BoxCollider>().size = CarSize;
-        car.AddComponent<Car>();
+        car.AddComponent<Car>().fuelCapacity = FullTank * settings.fuelCapacity;
         car.AddComponent<ColliderSendMessage>();
         return car;
     }
@@ -65,7 +70,7 @@ public static class LevelScenes
         for (float z = 5f - CityHalfSize; z < CityHalfSize - 2f; z += 2f) street.Add(Thing("Spot", spots, new Vector3(0f, 0f, z)));
         var powerUp = Engine.Prefab(PowerUpPrefab);
         var pickups = Thing("Pickups", root.transform, Vector3.zero).gameObject.AddComponent<CollectableManager>();
-        pickups.coinPrefab = Pickup("Coin", Collectables.coin, 1);
+        pickups.coinPrefab = Pickup("Coin", Collectables.coin, 10);
         pickups.fuelPrefab = Pickup("Fuel", Collectables.fuel, 25);
         pickups.blueprintPrefab = Pickup("Blueprint", Collectables.blueprint, 1);
         pickups.powerUpPrefab = powerUp.GetComponent<PowerUp>();

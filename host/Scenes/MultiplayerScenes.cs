@@ -89,8 +89,11 @@ public static class MultiplayerScenes
     // the networked car under each car's resource name.
     static void Level()
     {
-        var car = Engine.Prefab(NetworkedCar);
-        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings) Resources.Register(settings.resourceName, car);
+        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings)
+        {
+            var car = settings;
+            Resources.Register(car.resourceName, Engine.Prefab(() => NetworkedCar(car)));
+        }
 
         var city = new GameObject("City");
         LevelScenes.BuildCity<MultiplayerRouteController>(city, 1);
@@ -109,15 +112,15 @@ public static class MultiplayerScenes
     }
 
     // The car that PhotonNetwork.Instantiate makes for each player: tagged "Player", so that it collects, on a body
-    // that physics moves.
-    static GameObject NetworkedCar()
+    // that physics moves, with the fuel its card shows.
+    static GameObject NetworkedCar(CarSettings settings)
     {
         var car = new GameObject("Car");
         car.tag = "Player";
         car.AddComponent<Rigidbody>();
         car.AddComponent<BoxCollider>().size = LevelScenes.CarSize;
         car.AddComponent<PhotonView>();
-        car.AddComponent<Car>();
+        car.AddComponent<Car>().fuelCapacity = LevelScenes.FullTank * settings.fuelCapacity;
         return car;
     }
 
