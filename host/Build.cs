@@ -80,6 +80,18 @@ public static class Build
         return animator;
     }
 
+    // A canvas that fills the screen: on a TV its scaler follows the safe area set in the "Overscan" scene.
+    public static OverscanCanvas ScreenCanvas(GameObject canvas)
+    {
+        return canvas.AddComponent<OverscanCanvas>().Set("canvasScaler", canvas.AddComponent<CanvasScaler>());
+    }
+
+    // A camera that draws the screen: on a TV its view follows the safe area.
+    public static OverscanCamera ScreenCamera(GameObject camera)
+    {
+        return camera.AddComponent<OverscanCamera>().Set("camera", camera.AddComponent<Camera>());
+    }
+
     public static GameObject Prefab(string name, Action<GameObject> build)
     {
         return Engine.Prefab(() =>

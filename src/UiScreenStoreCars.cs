@@ -161,6 +161,30 @@ public class UiScreenStoreCars : UiScreen
         }
     }
 
+    /// <summary>
+    /// While the list has the pad focus, left and right centre the previous or next card, as a
+    /// card's skin list does its skins; the centred card then takes the focus.
+    /// </summary>
+    void Update()
+    {
+        if (!Singleton<Controller>.Instance.IsEnabled || isSkinMode || !uiScrollRectCenter.isSelectedByPad)
+        {
+            return;
+        }
+        PadController pad = Singleton<Controller>.Instance.pad;
+        int dir = pad.GetDirection(ControllerAnalogs.LSX);
+        int dir2 = pad.GetDirection(ControllerAnalogs.RSX);
+        int index = uiScrollRectCenter.currentCenteredIndex;
+        if ((pad.isPressed(ControllerButtons.DPAD_RIGHT) || dir == 1 || dir2 == 1) && index + 1 < cars.Count)
+        {
+            uiScrollRectCenter.CenterOn(index + 1, 5f);
+        }
+        if ((pad.isPressed(ControllerButtons.DPAD_LEFT) || dir == -1 || dir2 == -1) && index - 1 >= 0)
+        {
+            uiScrollRectCenter.CenterOn(index - 1, 5f);
+        }
+    }
+
     private void OnCarCentered(int index, GameObject centeredObject)
     {
         for (int i = 0; i < cars.Count; i++)

@@ -462,7 +462,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void PadMovesTheFocusAndTheOutlinesFollowIt()
+    public void PadMovesTheFocusBrowsesTheCarStoreAndTheOutlinesFollowIt()
     {
         var player = Player.Returning();
         player.Do("click " + Popups + "DailyBonusPopup/BigPicture");
@@ -483,6 +483,17 @@ public class MenuTests
         Assert.True(Commands.Find(Cars + "Car1/Info/Outline").activeSelf);
         player.Do("pad submit");
         Assert.Equal(CarState.bought, Car(1).state);
+
+        // Right goes to the list and centres the next card, the Van, whose early buy button takes the focus.
+        Data.coins = 6000;
+        Assert.Equal("selected: " + Cars + "Car2/Info/Early/Buy", player.Do("pad right"));
+        player.Do("wait 1.5");
+        Assert.True(Commands.Find(Cars + "Car2/Info/Outline").activeSelf);
+        player.Do("pad submit");
+        Assert.Equal(CarState.bought, Car(2).state);
+        Assert.Equal(1000, (int)Data.coins);
+        Assert.Equal("selected: Menu/Bar/Coins", player.Do("pad up"));
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -31,10 +31,16 @@ public class OverscanTests
         Assert.Equal(0.9f, Data.overscanPercentWidth, 3);
         Assert.Equal(0.95f, Data.overscanPercentHeight, 3);
 
-        // Once shown, a start goes on past it and the size is loaded again.
+        // The tutorial's camera and canvas take the size; once shown, a start goes on past the set-up and the
+        // menu is sized too.
+        player.Do("wait 1");
+        Assert.Equal(0.9f, GameObject.Find("City/Main Camera").GetComponent<Camera>().rect.width, 3);
+        Assert.Equal(1600f, GameObject.Find("Canvas").GetComponent<CanvasScaler>().referenceResolution.x, 1);
+        Data.tutorial.state = GameSettings.TutorialState.Done;
         player.Restart();
         Assert.DoesNotContain("[Overscan]", player.Screen());
         Assert.Equal(0.9f, Player.Find<OverscanManager>().percentWidth, 3);
+        Assert.Equal(1600f, GameObject.Find("Menu").GetComponent<CanvasScaler>().referenceResolution.x, 1);
     }
 
     [Fact]

@@ -8,6 +8,7 @@ public static class GameGuiScene
     public static void Create()
     {
         var canvas = Build.Node("Canvas");
+        Build.ScreenCanvas(canvas);
         var gui = canvas.AddComponent<GUIGame>();
         gui.myRaycaster = canvas.AddComponent<GraphicRaycaster>();
         Hud(canvas, gui);

@@ -55,7 +55,7 @@ public static class LevelScenes
     {
         var camera = Thing("Main Camera", root.transform, Vector3.zero);
         camera.gameObject.tag = "MainCamera";
-        camera.gameObject.AddComponent<Camera>();
+        Build.ScreenCamera(camera.gameObject);
         camera.gameObject.AddComponent<CarCamera>();
 
         var mask = Thing("MaskCamera", root.transform, Vector3.zero).gameObject.AddComponent<MaskCamera>();

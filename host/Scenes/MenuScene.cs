@@ -40,6 +40,7 @@ public static class MenuScene
     {
         // The root's group is the screens' group: the bar and the screens take no clicks while a switch runs.
         var canvas = global::Build.Node("Menu");
+        global::Build.ScreenCanvas(canvas);
         canvas.AddComponent<GraphicRaycaster>();
         var manager = canvas.AddComponent<UiManagerMenu>();
         manager.screensCanvasGroup = global::Build.Group(canvas);
@@ -232,20 +233,30 @@ public static class MenuScene
         storeBar.carSalePanel = global::Build.Label(storeBar.gameObject, "CarSale", "Car sale: half price!").gameObject;
         manager.uiStoreBar = storeBar;
 
-        // The scroll is the screen itself, its content "Cars"; the pad focuses it where a card has no button.
+        // The scroll is the screen itself, its content "Cars"; the pad focuses it where a card has no button, and
+        // from a card's buttons left, right and down (up goes to the bar). There left and right browse the cards; at
+        // either end they go on to the bar.
         go.AddComponent<ScrollRect>();
         var scroll = go.AddComponent<UiScrollRectCenter>();
         scroll.content = global::Build.Node("Cars", go).GetComponent<RectTransform>();
         scroll.center = go.transform;
         go.GetComponent<ScrollRect>().content = scroll.content;
         scroll.selectable = scroll.content.gameObject.AddComponent<Selectable>();
+        scroll.selectable.navigation = new Navigation { mode = Navigation.Mode.Vertical };
+        var moves = scroll.content.gameObject.AddComponent<UiNavigationScrollRect>();
+        moves.scrollRect = go.GetComponent<ScrollRect>();
+        moves.scrollRectCenter = scroll;
+        moves.mainSelectable = scroll.selectable;
+        moves.automaticSelectOnLeft = manager.uiMainBar.buttonBattery;
+        moves.automaticSelectOnRight = canvas.transform.Find("Bar/Blueprints").GetComponent<Button>();
         screen.uiScrollRectCenter = scroll;
-        screen.carItemPrefab = global::Build.Prefab("Car", CarCard).GetComponent<UiStoreItemCar>();
+        var coins = canvas.transform.Find("Bar/Coins").GetComponent<Button>();
+        screen.carItemPrefab = global::Build.Prefab("Car", card => CarCard(card, scroll.selectable, coins)).GetComponent<UiStoreItemCar>();
         return screen;
     }
 
     // A car card: "Info" is the card's container, moved and faded in skin mode, that holds the state panels.
-    static void CarCard(GameObject go)
+    static void CarCard(GameObject go, Selectable list, Selectable bar)
     {
         var car = go.AddComponent<UiStoreItemCar>();
         car.uiCenterOnChild = go.AddComponent<UiCenterOnChild>();
@@ -306,6 +317,13 @@ public static class MenuScene
             car.carButton.gameObject, car.skinButton.gameObject, car.buyButtonUnlocked.gameObject,
             car.buyButtonEarly.gameObject, car.blueprintButton.gameObject, car.buyButtonSale.gameObject,
         };
+        foreach (var button in car.focusableObjects)
+        {
+            var moves = button.AddComponent<UiNavigation>();
+            moves.mainSelectable = button.GetComponent<Button>();
+            moves.automaticSelectOnLeft = moves.automaticSelectOnRight = moves.automaticSelectOnDown = list;
+            moves.automaticSelectOnUp = bar;
+        }
     }
 
     // The skins of a card: the base paint and two skins on a snapping scroll; a click on a slot centres it.

@@ -28,12 +28,14 @@ public static class MultiplayerScenes
         settings.levelSettings = new LevelSettings { name = "City", resourceName = Levels[0], coinsCount = 6, fuelCanistersCount = 3 };
 
         var loading = Build.Node("MPLoading").AddComponent<MPLoading>();
+        Build.ScreenCanvas(loading.gameObject);
         var background = loading.gameObject.AddComponent<Image>();
         var text = Build.Label(loading.gameObject, "Text", "Loading...");
         background.enabled = text.enabled = false;
         loading.Set("bgImage", background).Set("loadingText", text);
 
         var canvas = Build.Node("Lobby");
+        Build.ScreenCanvas(canvas);
         canvas.AddComponent<GraphicRaycaster>();
         var lobby = new GameObject("LobbyController").AddComponent<LobbyController>();
         lobby.uiMainBar = Bar(canvas);
@@ -129,6 +131,7 @@ public static class MultiplayerScenes
     static void GameGui()
     {
         var canvas = Build.Node("MPGameGui");
+        Build.ScreenCanvas(canvas);
         canvas.AddComponent<GraphicRaycaster>();
         var gui = canvas.AddComponent<MPGameGui>();
         gui.Set("countdownText", Build.Label(canvas, "Countdown"));

@@ -8,11 +8,11 @@ public static class OverscanScene
     {
         var cameraObject = new GameObject("Camera");
         cameraObject.tag = "MainCamera";
-        var camera = cameraObject.AddComponent<OverscanCamera>().Set("camera", cameraObject.AddComponent<Camera>());
+        var camera = global::Build.ScreenCamera(cameraObject);
 
         var canvasObject = global::Build.Node("Canvas");
         canvasObject.AddComponent<GraphicRaycaster>();
-        var canvas = canvasObject.AddComponent<OverscanCanvas>().Set("canvasScaler", canvasObject.AddComponent<CanvasScaler>());
+        var canvas = global::Build.ScreenCanvas(canvasObject);
 
         var controller = new GameObject("OverscanController").AddComponent<OverscanController>();
         controller.overscanCamera = camera;

@@ -18,9 +18,8 @@ public static class PopupCanvas
     {
         var canvas = Build.Node("PopupCanvas");
         canvas.AddComponent<GraphicRaycaster>();
-        canvas.AddComponent<OverscanCanvas>().Set("canvasScaler", canvas.AddComponent<CanvasScaler>());
-        var camera = Build.Node("CanvasCamera", canvas);
-        camera.AddComponent<OverscanCamera>().Set("camera", camera.AddComponent<Camera>());
+        Build.ScreenCanvas(canvas);
+        Build.ScreenCamera(Build.Node("CanvasCamera", canvas));
 
         var manager = Build.Node("PopupManager", canvas).AddComponent<PopupManager>();
         var root = manager.gameObject;
