@@ -12,7 +12,6 @@ public class MultiplayerTests
     const string Hub = "Menu/Multiplayer";
     const string BuyFirst = "click Lobby/PowerUps/List/PowerUp(Clone)/Buy";
     const string CommonReward = "PopupCanvas/PopupManager/MpRewardCommonPopup";
-    const string SpecialReward = "PopupCanvas/PopupManager/MpRewardSpecialPopup";
 
     static SaveData Data { get { return Player.Find<GameSettings>().data; } }
 
@@ -306,12 +305,20 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void FinishedRoundPaysItsRewardIntoTheSave()
+    public void FinishedRoundPaysItsRewardIntoTheSaveAndTheServerKeepsItsStateAcrossARestart()
     {
         var player = ToHub();
+        player.Do("type " + Hub + "/Nickname Picasso");
         PlayToResults(player);
+        int score = Row(player, true).score;
         int coins = Data.coins;
 
+        // A new start on the same folder: the web service has the nickname and the match's trophies.
+        player.Restart();
+        player.Do("click Menu/MainMenu/Multiplayer");
+        player.Do("wait 1");
+        Assert.Contains(Hub + "/Nickname/Text: Picasso", player.Screen());
+        Assert.Equal(score, Row(player, true).score);
         NewRound(player);
         Shows(player, CommonReward + "/Claim", 1);
         var screen = player.Screen();
@@ -328,12 +335,8 @@ public class MultiplayerTests
     [Fact]
     public void RoundWithoutAMatchPaysNothing()
     {
+        // A new player: the web service holds no match of theirs.
         var player = ToHub();
-        // The rounds of earlier matches end and pay first.
-        NewRound(player);
-        player.Do("click " + CommonReward + "/Claim");
-        player.Do("click " + SpecialReward + "/Claim");
-        player.Do("wait 1");
         int coins = Data.coins;
 
         NewRound(player);

@@ -1,6 +1,7 @@
-// Stand-in for WebAccount.AccountServer (the game's web service): the server's memory: player, rounds, boards, rewards, answers.
+// Stand-in for WebAccount.AccountServer (the game's web service): the server's memory, kept in a file: player, rounds, boards, rewards, answers.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace WebAccount
@@ -16,6 +17,8 @@ namespace WebAccount
         public const int MaxNicknameLength = 16;
 
         public static string nickname = "SC" + PlayerId;
+        // How far the server's clock is ahead of the device's.
+        public static TimeSpan ahead;
 
         static readonly DateTime Epoch = new DateTime(2017, 1, 2, 0, 0, 0, DateTimeKind.Utc);
         static readonly TimeSpan[] RoundLength = { TimeSpan.FromDays(7), TimeSpan.FromDays(3) };
@@ -75,6 +78,7 @@ namespace WebAccount
                 if (runner == null)
                 {
                     replies.Clear();
+                    Load();
                     var go = new GameObject("WebAccount");
                     go.hideFlags = HideFlags.HideAndDontSave;
                     UnityEngine.Object.DontDestroyOnLoad(go);
@@ -99,6 +103,73 @@ namespace WebAccount
                 var reply = replies[0];
                 replies.RemoveAt(0);
                 reply.answer();
+            }
+        }
+
+        // The server's state is kept in WebAccount.txt beside the prefs, a line for the nickname, the clock and each
+        // round the player has a score in: a start of the app finds it as it was left; without the file, a new server.
+        static string StatePath()
+        {
+            return Path.Combine(Application.persistentDataPath, "WebAccount.txt");
+        }
+
+        static void Load()
+        {
+            nickname = "SC" + PlayerId;
+            ahead = TimeSpan.Zero;
+            foreach (var kind in boards)
+            {
+                kind.Clear();
+            }
+            if (!File.Exists(StatePath()))
+            {
+                return;
+            }
+            foreach (var line in File.ReadAllLines(StatePath()))
+            {
+                var parts = line.Split('\t');
+                if (parts[0] == "nickname")
+                {
+                    nickname = parts[1];
+                }
+                else if (parts[0] == "ahead")
+                {
+                    ahead = TimeSpan.FromTicks(long.Parse(parts[1]));
+                }
+                else if (parts[0] == "board")
+                {
+                    var board = GetBoard(int.Parse(parts[1]), int.Parse(parts[2]));
+                    board.rewarded = parts[3] == "1";
+                    board.entries.Add(new Entry { id = PlayerId, score = int.Parse(parts[4]), carIndex = int.Parse(parts[5]), skinIndex = int.Parse(parts[6]) });
+                }
+            }
+        }
+
+        // Written at each change.
+        public static void Save()
+        {
+            var lines = new List<string> { "nickname\t" + nickname, "ahead\t" + ahead.Ticks };
+            for (int kind = 0; kind < boards.Length; kind++)
+            {
+                foreach (var round in boards[kind])
+                {
+                    var me = round.Value.entries.Find(e => e.id == PlayerId);
+                    if (me != null)
+                    {
+                        lines.Add(string.Join("\t", "board", kind, round.Key, round.Value.rewarded ? 1 : 0, me.score, me.carIndex, me.skinIndex));
+                    }
+                }
+            }
+            File.WriteAllLines(StatePath(), lines);
+        }
+
+        // Host-facing, through WebAccount.PassDays: the clock of the server the app is connected to moves on.
+        public static void PassTime(TimeSpan time)
+        {
+            if (Connection != null)
+            {
+                ahead += time;
+                Save();
             }
         }
 
@@ -145,6 +216,7 @@ namespace WebAccount
                 me.skinIndex = skinIndex;
             }
             newRank = RankOfPlayer(board);
+            Save();
         }
 
         public static List<T> Lines<T>(int kind, int count) where T : Operations.LeaderboardLine, new()
@@ -179,6 +251,7 @@ namespace WebAccount
                     continue;
                 }
                 board.rewarded = true;
+                Save();
                 for (int tier = 0; tier < TierRanks.Length; tier++)
                 {
                     if (finalRank <= TierRanks[tier])

@@ -182,6 +182,7 @@ namespace WebAccount
                 if (result == ChangeNicknameResult.ok)
                 {
                     AccountServer.nickname = nickname;
+                    AccountServer.Save();
                 }
                 callback(null, result);
             }, e => callback(e, ChangeNicknameResult.error));

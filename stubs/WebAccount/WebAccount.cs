@@ -5,17 +5,15 @@ namespace WebAccount
 {
     public static class WebAccount
     {
-        static TimeSpan ahead;
-
         public static DateTime ServerUtcNow()
         {
-            return DateTime.UtcNow + ahead;
+            return DateTime.UtcNow + AccountServer.ahead;
         }
 
         // Host-facing: time passes on the server, so that its league rounds end.
         public static void PassDays(int days)
         {
-            ahead += TimeSpan.FromDays(days);
+            AccountServer.PassTime(TimeSpan.FromDays(days));
         }
     }
 }
