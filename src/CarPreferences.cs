@@ -164,7 +164,7 @@ public class CarPreferences : MonoBehaviour
 
                 for (int j = 0; j < 2; j++)
                 {
-                    carSettings[i].skinSettings[j].state = SkinState.locked;
+                    carSettings[i].skinSettings[j].state = SkinState.earlyAccess;
                 }
             }
         }
@@ -209,7 +209,7 @@ public class CarPreferences : MonoBehaviour
 
             for (int j = 0; j < 2; j++)
             {
-                carSettings[i].skinSettings[j].state = SkinState.locked;
+                carSettings[i].skinSettings[j].state = SkinState.earlyAccess;
             }
         }
 

@@ -3,5 +3,7 @@ public enum SkinState
 {
     locked,
     unlocked,
-    bought
+    bought,
+    // A skin not yet unlocked: the same state as locked.
+    earlyAccess = locked
 }

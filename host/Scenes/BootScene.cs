@@ -37,7 +37,7 @@ public static class BootScene
         DailyTasks(settings.AddComponent<DailyTaskPreferences>());
         settings.AddComponent<Tutorial>();
         settings.AddComponent<InAppSales>();
-        settings.AddComponent<RateAppManager>().storeUrl = "market://details?id=com.brarozo.artdrive";
+        settings.AddComponent<RateAppManager>().storeUrl = "https://store.example/app";
 
         var loader = Kept("UiLoader");
         loader.AddComponent<UiLoader>();
@@ -102,13 +102,13 @@ public static class BootScene
         return car;
     }
 
-    // Level 0 is the tutorial; each level's last goal opens the next map. The lobby's banner reads level 4,
-    // the after-ride rules level 10.
+    // Level 0 is the tutorial; each level's last goal opens the next map, but for level 1. The lobby's banner reads
+    // level 4, the after-ride rules level 10.
     static void Levels(LevelPreferences levels)
     {
         var second = new[]
         {
-            Goal(Rewards.Blueprint, 30, blueprints: 2), Goal(Rewards.EnergyIncrease, 40), Goal(Rewards.UnlockCarPrice, 40),
+            Goal(Rewards.Blueprint, 30, blueprints: 2), Goal(Rewards.EnergyIncrease, 70), Goal(Rewards.UnlockCarPrice, 40),
             Goal(Rewards.FreeSave, 40), Goal(Rewards.PercentualCoinBonus, 25), Goal(Rewards.EnergyRefill, 40),
             Goal(Rewards.Blueprint, 40, blueprints: 3), Goal(Rewards.UnlockCarPrice, 45), Goal(Rewards.FreeSave, 45),
             Goal(Rewards.Blueprint, 45, blueprints: 5), Goal(Rewards.FreeCar, 50, car: 5),
@@ -120,6 +120,10 @@ public static class BootScene
             levels.levelSettings.Add(Level(i, size, Goal(Rewards.Coins, i == 0 ? 10 : 20, coins: 100 + 50 * i), second[i], Goal(Rewards.UnlockMap, i == 0 ? 50 : 60)));
         }
         levels.levelSettings[0].name = "Tutorial";
+        // Level 1's battery-slot goal lies above the one that opens the next map (the goals in rising order): it can
+        // be left behind, and the lobby's old-levels hint points back to it.
+        var goals = levels.levelSettings[1].rewards;
+        levels.levelSettings[1].rewards = new[] { goals[0], goals[2], goals[1] };
     }
 
     static LevelSettings Level(int index, LevelSettings.Size size, params RewardStruct[] goals)

@@ -124,7 +124,7 @@ public static class MenuScene
 
     static UiScreenMainMenu MainMenu(GameObject canvas)
     {
-        var go = Screen(canvas, "MainMenu", "Splash Cars");
+        var go = Screen(canvas, "MainMenu", "Main menu");
         var screen = go.AddComponent<UiScreenMainMenu>();
         screen.singleplayerButton = At(global::Build.Button(go, "Play", screen.ExecuteButtonPlay, "Play"), 0f, 100f);
         screen.mpButton = At(global::Build.Button(go, "Multiplayer", screen.ExecuteMPButton, "Multiplayer"), 0f, 0f);
