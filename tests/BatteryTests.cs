@@ -3,7 +3,7 @@ using Brarozo.InAppPurchase;
 using UnityEngine;
 using Xunit;
 
-// Job 3: batteries are spent, refill with time, and the refill popup sells one for coins, for a video or
+// Batteries are spent, refill with time, and the refill popup sells one for coins, for a video or
 // by in-app purchase (unpaid).
 [Collection("engine")]
 public class BatteryTests

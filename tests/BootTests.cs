@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 1 (boot and first start) and job 2 (save and resume), and the save's round trip they rest on.
+// Boot and first start, and save and resume, with the save's round trip they rest on.
 [Collection("engine")]
 public class BootTests
 {

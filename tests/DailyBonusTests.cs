@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job 7: on reaching the menu the streak is checked and the daily bonus popup grants the day's reward.
+// On reaching the menu the streak is checked and the daily bonus popup grants the day's reward.
 [Collection("engine")]
 public class DailyBonusTests
 {

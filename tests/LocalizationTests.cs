@@ -1,7 +1,7 @@
 using I2.Loc;
 using Xunit;
 
-// Job 28: the game's terms are shown in the current language; the options' flags switch it, and it is kept.
+// The game's terms are shown in the current language; the options' flags switch it, and it is kept.
 [Collection("engine")]
 public class LocalizationTests
 {

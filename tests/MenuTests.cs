@@ -3,9 +3,9 @@ using Brarozo.InAppPurchase;
 using UnityEngine;
 using Xunit;
 
-// The menu's jobs, through the "Menu" scene as the player clicks it: 4 navigation and the bar, 5 options,
-// 7 the daily bonus button, 8 achievements, 10 the car store, 11 the in-app stores, 12 the lobby, 13 the map
-// cards, 14 the car sale refusal, 15 the coin-pack sale and 27 the pad.
+// The menu, through the "Menu" scene as the player clicks it: navigation and the bar, options, the daily bonus
+// button, achievements, the car store, the in-app stores, the lobby, the map cards, the car sale refusal, the
+// coin-pack sale and the pad.
 [Collection("engine")]
 public class MenuTests
 {

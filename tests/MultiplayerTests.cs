@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using WebAccount;
 using Xunit;
 
-// Jobs 21-26: the multiplayer hub, the lobby, the match, its results, the leagues and the round rewards,
+// The multiplayer hub, the lobby, the match, its results, the leagues and the round rewards,
 // played against the Photon and web-service stand-ins by the local player alone.
 [Collection("engine")]
 public class MultiplayerTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 6: the "Overscan" scene sizes the TV safe area with the pad; apply keeps it, close drops it.
+// The "Overscan" scene sizes the TV safe area with the pad; apply keeps it, close drops it.
 [Collection("engine")]
 public class OverscanTests
 {

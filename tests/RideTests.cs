@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16-20 and 9: the single-player ride in a level scene with the "GameGUI" scene, from the tap to the
-// after-screen, and the rules they rest on. The car starts at the city's south edge facing the street
+// The single-player ride in a level scene with the "GameGUI" scene, from the tap to the after-screen, with the
+// traffic, the power-ups and the daily task, and the rules they rest on. The car starts at the city's south edge facing the street
 // that holds the pickups: straight on, it picks up the level's 10 coins, 5 fuel cans and the blueprint.
 [Collection("engine")]
 public class RideTests
