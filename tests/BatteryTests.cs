@@ -101,6 +101,7 @@ public class BatteryTests
         Settings.data.coins = 50;
         Empty();
         Play(player);
+        Assert.StartsWith("[Menu]", player.Screen());
         Assert.Equal(0, (int)Settings.data.battery);
         player.Do("click " + Popup + "/BuyForCoins");
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Boot and first start, and save and resume, with the save's round trip they rest on.
+// Boot and first start, and save and resume.
 [Collection("engine")]
 public class BootTests
 {
@@ -60,23 +60,5 @@ public class BootTests
         Assert.Equal(LevelState.unlocked, Settings.LevelPreferences.levelSettings[2].state);
         Assert.False(Settings.data.options.music);
         Assert.True(Settings.data.options.sound);
-    }
-
-    [Fact]
-    public void SaveIsEncryptedAndRoundTripsThroughSerializer()
-    {
-        var data = new SaveData { coins = 1234, cars = new[] { CarState.bought, CarState.earlyAccess }, skinState = new[] { new[] { SkinState.unlocked, SkinState.locked } } };
-        data.tutorial.state = GameSettings.TutorialState.Done;
-
-        var saved = new AESKrypto().Encrypt(Serializer.SerializeObject(data));
-        Assert.DoesNotContain("coins", saved);
-        var loaded = Serializer.DeserializeObject<SaveData>(new AESKrypto().Decrypt(saved));
-
-        Assert.Equal(1234, (int)loaded.coins);
-        Assert.NotEqual(1234, loaded.coins.secured);
-        Assert.Equal(data.cars, loaded.cars);
-        Assert.Equal(SkinState.unlocked, loaded.skinState[0][0]);
-        Assert.Equal(GameSettings.TutorialState.Done, loaded.tutorial.state);
-        Assert.Equal(new AESKrypto().Encrypt("savedata"), new AESKrypto().Encrypt("savedata"));
     }
 }

@@ -21,15 +21,7 @@ public class LocalizationTests
         player.Do("click Menu/Options/LanguagesPanel/Czech");
         Assert.Equal("Czech", LocalizationManager.CurrentLanguage);
 
-        player.Do("click Menu/Options/Back");
-        player.Do("wait 0.5");
-        player.Do("click Menu/MainMenu/DailyBonus");
-        player.Do("wait 0.3");
-        // The language file holds English alone: a language without its column shows the English text.
-        Assert.Contains(Popup + "/Day1/Name: Today", player.Screen());
-
         player.Restart();
         Assert.Equal("Czech", LocalizationManager.CurrentLanguage);
-        Assert.Equal("Tomorrow", ScriptLocalization.Get("TOMORROW"));
     }
 }

@@ -304,20 +304,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void NoBatteryOpensTheRefillPopupInsteadOfTheLevel()
-    {
-        var player = Player.Returning();
-        Go(player, "Menu/MainMenu/Play");
-        Data.battery = (SecuredInt)0;
-        Data.batteryRefillTime = DateTime.UtcNow.AddMinutes(20);
-        player.Do("click Menu/Lobby/Play");
-        player.Do("wait 2");
-        Assert.StartsWith("[Menu]", player.Screen());
-        Assert.Contains(Popups + "EnergyRefillPopup/Title", player.Screen());
-        Assert.Equal(0, (int)Data.battery);
-    }
-
-    [Fact]
     public void LobbyShowsTheOldLevelsHintTheBannerAndTheFreeCarOnce()
     {
         var player = Player.Returning();

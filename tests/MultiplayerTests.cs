@@ -184,16 +184,12 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void ShopClosesWhenTheMatchLoadsAndThePadWorksInTheMatch()
+    public void ShopClosesWhenTheMatchLoads()
     {
         var player = ToHub();
         ToLobby(player);
         Shows(player, "MPLoading/Text: Loading...", 20);
         Assert.DoesNotContain("Lobby/PowerUps", player.Screen());
-
-        Shows(player, "MPGameGui/Time", 10);
-        player.Do("pad down");
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -6,8 +6,6 @@ namespace Brarozo.InAppPurchase
 {
     public class PurchaseController : MonoBehaviour
     {
-        public static bool testPays;
-
         public List<Purchase> purchases = new List<Purchase>();
 
         [System.NonSerialized]
@@ -38,22 +36,10 @@ namespace Brarozo.InAppPurchase
 
         public void BuyPurchase(Purchase purchase)
         {
-            if (purchase == null)
+            if (purchase != null)
             {
-                return;
-            }
-            attempts.Add(purchase);
-            if (!testPays)
-            {
+                attempts.Add(purchase);
                 Debug.Log("InAppPurchase: " + purchase.id + " not paid");
-                return;
-            }
-            Debug.Log("InAppPurchase: " + purchase.id + " paid");
-            GameObject executorObject = GameObject.Find("BrarozoInAppPurchaseExecutor");
-            PurchaseExecutor executor = executorObject != null ? executorObject.GetComponent<PurchaseExecutor>() : null;
-            if (executor != null)
-            {
-                executor.Execute(purchase.id);
             }
         }
     }

@@ -1,5 +1,4 @@
-// Stand-in for Brarozo.InAppPurchase.PurchaseExecutor (Brarozo in-app purchase): pays out the reward of a paid product.
-using System;
+// Stand-in for Brarozo.InAppPurchase.PurchaseExecutor (Brarozo in-app purchase): the products' rewards, as the store shows them.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,12 +7,6 @@ namespace Brarozo.InAppPurchase
     public class PurchaseExecutor : MonoBehaviour
     {
         public List<PurchaseItem> items = new List<PurchaseItem>();
-
-        [NonSerialized]
-        public List<PurchaseItem> executed = new List<PurchaseItem>();
-
-        [NonSerialized]
-        public Action<PurchaseItem> onReward;
 
         public PurchaseItem GetPurchaseItemByID(string id)
         {
@@ -29,22 +22,6 @@ namespace Brarozo.InAppPurchase
                 }
             }
             return null;
-        }
-
-        public void Execute(string id)
-        {
-            PurchaseItem item = GetPurchaseItemByID(id);
-            if (item == null)
-            {
-                Debug.LogWarning("InAppPurchase: no item for " + id);
-                return;
-            }
-            executed.Add(item);
-            Debug.Log("InAppPurchase: reward " + item.reward + " for " + id);
-            if (onReward != null)
-            {
-                onReward(item);
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Brarozo.InAppPurchase.PurchaseItem (Brarozo in-app purchase): a product's reward, paid out by the executor.
+// Stand-in for Brarozo.InAppPurchase.PurchaseItem (Brarozo in-app purchase): a product's reward, as the store shows it.
 using System;
 
 namespace Brarozo.InAppPurchase

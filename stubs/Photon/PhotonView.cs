@@ -17,5 +17,4 @@ public class PhotonView : MonoBehaviour
     public int viewID { get; internal set; }
     public PhotonPlayer owner { get; internal set; }
     public object[] instantiationData { get; internal set; }
-    public bool isMine { get { return owner != null && owner.isLocal; } }
 }

@@ -42,11 +42,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
 
         void Update()
         {

@@ -9,7 +9,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedURL { get; private set; }
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static void Quit() { Engine.Quit(); }
 
         public static void LoadLevel(string name) { Engine.QueueLoad(name, false); }
-        public static void LoadLevelAdditive(string name) { Engine.QueueLoad(name, true); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.QueueLoad(name, true); }
     }

@@ -40,7 +40,6 @@ namespace UnityEngine
         public bool useOcclusionCulling { get { return m_OcclusionCulling; } set { m_OcclusionCulling = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public int renderCount { get { return renders; } }
 
         public void Render() { renders++; }
     }

@@ -30,8 +30,6 @@ namespace UnityEngine
             if (child != null) child.Stop();
         }
 
-        internal bool WaitsForEndOfFrame { get { return !done && waitingFor is WaitForEndOfFrame; } }
-
         internal bool Ready(bool endOfFrame)
         {
             if (done) return false;

@@ -5,7 +5,5 @@ namespace UnityEngine
     {
         Unknown = 0,
         Handheld = 1,
-        Console = 2,
-        Desktop = 3,
     }
 }

@@ -29,10 +29,8 @@ namespace UnityEngine
         static bool buildingAsset;
 
         public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
-        public static bool HasScene(string name) { return scenes.ContainsKey(name); }
         public static void SetExecutionOrder(Type type, int order) { executionOrder[type] = order; }
         public static bool IsPlaceholder(GameObject go) { return go.isPlaceholder; }
-        public static string SceneOf(GameObject go) { return go.scene; }
 
         public static void Report(Exception e)
         {
@@ -108,7 +106,6 @@ namespace UnityEngine
                 foreach (var go in LiveObjects())
                     if (go.transform.parent == null && go.scene != DontDestroyOnLoadScene) DestroyNow(go);
                 activeScene = name;
-                Time.LevelLoaded();
             }
             var outerScene = buildingScene;
             buildingScene = name;

@@ -33,6 +33,5 @@ namespace UnityEngine
         }
 
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 }

@@ -31,6 +31,5 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public Vector3 destination { get { return hasPath ? target : transform.position; } }
-        public bool isStopped { get { return stopped; } }
 
         public bool SetDestination(Vector3 target)
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
         }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object other) { return this == (other as Object) && (other == null || other is Object); }

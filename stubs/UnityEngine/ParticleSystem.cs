@@ -24,7 +24,6 @@ namespace UnityEngine
         [NonSerialized] int emitted;
 
         public bool isPlaying { get { return playing; } }
-        public int particleCount { get { return emitted; } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
         public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }

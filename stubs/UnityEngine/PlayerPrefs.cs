@@ -42,21 +42,6 @@ namespace UnityEngine
         }
         public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 
-        public static bool HasKey(string key)
-        {
-            lock (gate) return Entries().ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate) { Entries().Remove(key); Write(); }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate) { Entries().Clear(); Write(); }
-        }
-
         public static void Save()
         {
             lock (gate) { Entries(); Write(); }

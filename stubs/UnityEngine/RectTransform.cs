@@ -6,8 +6,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
-        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
@@ -18,9 +16,6 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
-        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         static readonly LocalUser user = new LocalUser();
         public static readonly Dictionary<string, double> reportedProgress = new Dictionary<string, double>();
-        public static readonly Dictionary<string, long> reportedScores = new Dictionary<string, long>();
-        public static int achievementsUIShown;
         public static int leaderboardUIShown;
 
         public static ILocalUser localUser { get { return user; } }
@@ -23,14 +21,6 @@ namespace UnityEngine
             if (callback != null) callback(ok);
         }
 
-        public static void ReportScore(long score, string board, Action<bool> callback)
-        {
-            bool ok = user.authenticated;
-            if (ok) reportedScores[board] = score;
-            if (callback != null) callback(ok);
-        }
-
-        public static void ShowAchievementsUI() { achievementsUIShown++; }
         public static void ShowLeaderboardUI() { leaderboardUIShown++; }
     }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
     }
 }

@@ -9,11 +9,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
-        static float levelLoadTime;
 
         internal static void Advance()
         {
@@ -23,6 +21,5 @@ namespace UnityEngine
             deltaTime = frameDelta * timeScale;
             time += deltaTime;
         }
-        internal static void LevelLoaded() { levelLoadTime = time; }
     }
 }

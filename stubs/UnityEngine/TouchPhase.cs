@@ -7,6 +7,5 @@ namespace UnityEngine
         Moved = 1,
         Stationary = 2,
         Ended = 3,
-        Canceled = 4,
     }
 }

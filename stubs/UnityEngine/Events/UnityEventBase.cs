@@ -25,9 +25,5 @@ namespace UnityEngine.Events
             return m_Listeners.ToArray();
         }
 
-        public void RemoveAllListeners()
-        {
-            m_Listeners.Clear();
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.QueueLoad(sceneName, mode == LoadSceneMode.Additive); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Engine.QueueLoad(sceneName, mode == LoadSceneMode.Additive); }
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
     }
 }

@@ -8,12 +8,10 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_NormalTrigger = "Normal";
         [SerializeField] string m_HighlightedTrigger = "Highlighted";
-        [SerializeField] string m_PressedTrigger = "Pressed";
         [SerializeField] string m_DisabledTrigger = "Disabled";
 
         public string normalTrigger { get { return m_NormalTrigger; } set { m_NormalTrigger = value; } }
         public string highlightedTrigger { get { return m_HighlightedTrigger; } set { m_HighlightedTrigger = value; } }
-        public string pressedTrigger { get { return m_PressedTrigger; } set { m_PressedTrigger = value; } }
         public string disabledTrigger { get { return m_DisabledTrigger; } set { m_DisabledTrigger = value; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.GridLayoutGroup (Unity engine): the grid's cell size and spacing, kept as state.
+// Stand-in for UnityEngine.UI.GridLayoutGroup (Unity engine): the grid's cell size, kept as state.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -6,9 +6,7 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : UIBehaviour
     {
         [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] Vector2 m_Spacing = Vector2.zero;
 
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
-        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
     }
 }

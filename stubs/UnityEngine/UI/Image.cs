@@ -5,11 +5,9 @@ namespace UnityEngine.UI
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] bool m_PreserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 
         // The sprite stand-in carries no pixel size, so the rect keeps the size it has.
         public void SetNativeSize()

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         {
             LeftToRight,
             RightToLeft,
-            BottomToTop,
             TopToBottom
         }
 

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         {
             None,
             ColorTint,
-            SpriteSwap,
             Animation
         }
 
@@ -50,7 +49,6 @@ namespace UnityEngine.UI
         }
         public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
         public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public Animator animator { get { return GetComponent<Animator>(); } }
         public bool interactable
