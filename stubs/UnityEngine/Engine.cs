@@ -515,14 +515,20 @@ namespace UnityEngine
         static void Collide()
         {
             var colliders = new List<Collider>();
+            var bodies = new List<Rigidbody>();
             foreach (var o in FindLive(typeof(Collider)))
-                if (((Collider)o).enabled && !((Collider)o).isTrigger) colliders.Add((Collider)o);
+            {
+                var c = (Collider)o;
+                if (!c.enabled || c.isTrigger) continue;
+                colliders.Add(c);
+                bodies.Add(c.GetComponentInParent<Rigidbody>());
+            }
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody bodyA = a.GetComponentInParent<Rigidbody>(), bodyB = b.GetComponentInParent<Rigidbody>();
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     if (bodyA == bodyB || !(bodyA != null && !bodyA.isKinematic || bodyB != null && !bodyB.isKinematic) || !Overlap(a, b)) continue;
                     var pair = new KeyValuePair<Collider, Collider>(a, b);
                     now.Add(pair);
