@@ -16,7 +16,7 @@ namespace WebAccount
         public const int MinNicknameLength = 3;
         public const int MaxNicknameLength = 16;
 
-        public static string nickname = "SC" + PlayerId;
+        public static string nickname;
         // How far the server's clock is ahead of the device's.
         public static TimeSpan ahead;
 
