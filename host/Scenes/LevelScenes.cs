@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,9 +9,9 @@ using UnityEngine;
 public static class LevelScenes
 {
     public const float CityHalfSize = 20f;
-    public static readonly Vector3 CarSize = new Vector3(1.5f, 1f, 3f);
+    static readonly Vector3 CarSize = new Vector3(1.5f, 1f, 3f);
     // The fuel of a car whose card shows a full fuel bar.
-    public const float FullTank = 200f;
+    const float FullTank = 200f;
 
     public static void Register()
     {
@@ -24,25 +25,36 @@ public static class LevelScenes
 
     static void Level(int number)
     {
-        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings)
-        {
-            var car = settings;
-            Resources.Register(car.resourceName, Engine.Prefab(() => PlayerCar(car)));
-        }
+        RegisterCars(PlayerCar);
 
         var controller = new GameObject("GameController").AddComponent<GameController>();
         controller.spawnPoint = Thing("Spawn", controller.transform, new Vector3(0f, 0f, 2f - CityHalfSize));
         BuildCity<RouteController>(new GameObject("City"), number);
     }
 
-    // A car's prefab: a body that physics moves, the car with the fuel its card shows, and the sensor that colours
-    // the civil cars it touches.
-    static GameObject PlayerCar(CarSettings settings)
+    // One prefab for each car, under the car's resource name, built from its settings.
+    public static void RegisterCars(Func<CarSettings, GameObject> build)
     {
-        var car = new GameObject("Car");
+        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings)
+        {
+            var car = settings;
+            Resources.Register(car.resourceName, Engine.Prefab(() => build(car)));
+        }
+    }
+
+    // What every car's prefab holds: a body that physics moves, its collider and the car with the fuel its card shows.
+    public static void CarBody(GameObject car, CarSettings settings)
+    {
         car.AddComponent<Rigidbody>();
         car.AddComponent<BoxCollider>().size = CarSize;
         car.AddComponent<Car>().fuelCapacity = FullTank * settings.fuelCapacity;
+    }
+
+    // The player's car, with the sensor that colours the civil cars it touches.
+    static GameObject PlayerCar(CarSettings settings)
+    {
+        var car = new GameObject("Car");
+        CarBody(car, settings);
         car.AddComponent<ColliderSendMessage>();
         return car;
     }

@@ -91,11 +91,7 @@ public static class MultiplayerScenes
     // the networked car under each car's resource name.
     static void Level()
     {
-        foreach (var settings in Singleton<GameSettings>.Instance.CarPreferences.carSettings)
-        {
-            var car = settings;
-            Resources.Register(car.resourceName, Engine.Prefab(() => NetworkedCar(car)));
-        }
+        LevelScenes.RegisterCars(NetworkedCar);
 
         var city = new GameObject("City");
         LevelScenes.BuildCity<MultiplayerRouteController>(city, 1);
@@ -119,10 +115,8 @@ public static class MultiplayerScenes
     {
         var car = new GameObject("Car");
         car.tag = "Player";
-        car.AddComponent<Rigidbody>();
-        car.AddComponent<BoxCollider>().size = LevelScenes.CarSize;
         car.AddComponent<PhotonView>();
-        car.AddComponent<Car>().fuelCapacity = LevelScenes.FullTank * settings.fuelCapacity;
+        LevelScenes.CarBody(car, settings);
         return car;
     }
 
