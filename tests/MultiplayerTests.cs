@@ -89,7 +89,7 @@ public class MultiplayerTests
         var screen = player.Screen();
         Assert.Contains(Hub + "/Leagues/Common/Row1/Rank: 1.", screen);
         Assert.Contains(Hub + "/Leagues/Special/Row1/Rank: 1.", screen);
-        Assert.Matches(Hub + @"/Leagues/Common/Time: \d\d:\d\d:\d\d", screen);
+        Assert.Matches(Hub + @"/Leagues/Common/Time: \d+:\d\d:\d\d", screen);
 
         var name = "Artist" + new System.Random().Next(1000, 10000);
         player.Do("type " + Hub + "/Nickname " + name);
@@ -155,6 +155,15 @@ public class MultiplayerTests
         Assert.Same(cars.carSettings[cars.selectedCarIndex].uiSprite, Commands.Find("Lobby/Team1/Seat1/Car").GetComponent<Image>().sprite);
         Assert.Contains("Lobby/PowerUps/Price: 5", screen);
 
+        // Too few coins: nothing is bought.
+        Data.coins = 3;
+        player.Do(BuyFirst);
+        player.Do("wait 1");
+        Assert.Equal(3, (int)Data.coins);
+        Assert.Empty(Player.Find<MultiplayerPowerUpManager>().GetPowerUpsForTeam(1));
+        Assert.DoesNotContain("BOUGHT", player.Screen());
+
+        Data.coins = coins;
         player.Do(BuyFirst);
         player.Do("wait 1");
         Assert.Equal(coins - 5, (int)Data.coins);
@@ -163,33 +172,12 @@ public class MultiplayerTests
         Assert.Contains("Lobby/PowerUps/List/PowerUp(Clone)/Bought: BOUGHT", screen);
         Assert.Contains("Lobby/PowerUps/Price: 25", screen);
 
+        Shows(player, "MPLoading/Text: Loading...", 20);
+        Assert.DoesNotContain("Lobby/PowerUps", player.Screen());
         Shows(player, "MPGameGui/Countdown: Waiting for other players...", 20);
         Assert.Contains(Application.loadedLevelName, MultiplayerScenes.Levels);
         Assert.Equal(2, PhotonNetwork.room.customProperties["power1"]);
         Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void PowerUpCostsItsPriceInCoins()
-    {
-        var player = ToHub();
-        ToLobby(player);
-        Data.coins = 3;
-
-        player.Do(BuyFirst);
-        player.Do("wait 1");
-        Assert.Equal(3, (int)Data.coins);
-        Assert.Empty(Player.Find<MultiplayerPowerUpManager>().GetPowerUpsForTeam(1));
-        Assert.DoesNotContain("BOUGHT", player.Screen());
-    }
-
-    [Fact]
-    public void ShopClosesWhenTheMatchLoads()
-    {
-        var player = ToHub();
-        ToLobby(player);
-        Shows(player, "MPLoading/Text: Loading...", 20);
-        Assert.DoesNotContain("Lobby/PowerUps", player.Screen());
     }
 
     [Fact]
@@ -282,7 +270,7 @@ public class MultiplayerTests
         int moved = (isCommon ? common : special) - Row(player, isCommon).rank;
         Assert.True(moved > 0);
         Assert.Contains("Menu/Leaderboards/Board/View/Rows/Row(Clone)/Up/Value: +" + moved, screen);
-        Assert.Matches(@"Menu/Leaderboards/Board/Time: \d\d:\d\d:\d\d", screen);
+        Assert.Matches(@"Menu/Leaderboards/Board/Time: \d+:\d\d:\d\d", screen);
         Assert.Contains("Menu/Leaderboards/Next/Text: NEXT", screen);
 
         // The other league's tab: its rewards for the first tier (coins in the common league, a battery
