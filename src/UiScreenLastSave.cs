@@ -198,6 +198,7 @@ public class UiScreenLastSave : MonoBehaviour {
 		if ((int)Singleton<GameSettings>.Instance.data.coinsBought > 0) {
 			// Fuel is 30 plus 0.3 per bonus point, so an achievement value of 10 gives 33.
 			Singleton<GameController>.Instance.CarScript.AddFuel (30 + 0.3f * Singleton<AchievementsPreferences>.Instance.GetAchievementValue (AchievementType.lastSaveFuelBonus));
+			Singleton<GameController>.Instance.CarScript.AddHealth (1);
 			Singleton<GameController>.Instance.ResumeGame ();
 			Singleton<GameController>.Instance.carCamera.SetZoom (1);
 		} else {

@@ -483,21 +483,24 @@ public class MenuTests
     }
 
     [Fact]
-    public void APopupOpenedWithTheLobbyTakesThePadFocus()
+    public void APopupOpenedWithTheLobbyKeepsThePadFocusUntilItCloses()
     {
         var player = Player.Returning();
         player.Do("click " + Popups + "DailyBonusPopup/BigPicture");
         player.Do("click " + Popups + "DailyBonusPopup/Claim");
         player.Do("wait 0.5");
-        Data.gotFreeCarLevel10 = true;
-        Data.gotFreeCarLevel10CarIndex = 3;
+        Settings.CheckSettingsAfterGame();
         player.Do("pad down");
         player.Do("pad submit");
         player.Do("wait 1");
-        Assert.Equal(Popups + "FreeCarPopup/Ok", Commands.PathOf(Controller.selectedGameObject.transform));
+        Assert.Equal(Popups + "InApp1SalePopUp/Buy", Commands.PathOf(Controller.selectedGameObject.transform));
+        foreach (var move in new[] { "up", "down", "right", "left" })
+            Assert.StartsWith("selected: " + Popups + "InApp1SalePopUp/", player.Do("pad " + move));
+        Assert.Equal("selected: " + Popups + "InApp1SalePopUp/Close", player.Do("pad down"));
         player.Do("pad submit");
-        player.Do("wait 2");
+        player.Do("wait 1");
+        Assert.DoesNotContain("InApp1SalePopUp", player.Screen());
+        Assert.StartsWith("Menu/Lobby/", Commands.PathOf(Controller.selectedGameObject.transform));
         Assert.Equal(8, (int)Data.battery);
-        Assert.StartsWith("[Menu]", player.Screen());
     }
 }

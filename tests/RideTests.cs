@@ -205,6 +205,25 @@ public class RideTests
     }
 
     [Fact]
+    public void APlayerWhoBoughtCoinsGetsTheLastSaveWithoutAVideoAndTheCarRepaired()
+    {
+        var player = Tutorial();
+        Data.coinsBought = (SecuredInt)1;
+        player.Do("tap");
+        player.Do("wait 1");
+        Ride.CarScript.AddHealth(-1f);
+        player.Do("wait 5");
+        Assert.Contains("Canvas/LastSave/Bg2/VideoButton/Text: Get it", player.Screen());
+
+        player.Do("click Canvas/LastSave/Bg2/VideoButton");
+        player.Do("wait 1");
+        Assert.Equal(1f, Ride.CarScript.Health);
+        var from = Ride.CarScript.transform.position;
+        player.Do("wait 1");
+        Assert.NotEqual(from, Ride.CarScript.transform.position);
+    }
+
+    [Fact]
     public void ATrafficCarHitDamagesTheCarAndDerailsItEnoughHitsStopTheCarUntilTheLastSaveRepairsIt()
     {
         // These draws bring a traffic car onto the loop's south edge, where the car turns west against it.

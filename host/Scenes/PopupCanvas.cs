@@ -33,7 +33,20 @@ public static class PopupCanvas
         InApp1Sale(root);
         manager.mpRewardCommonPopup = MpReward(root, "MpRewardCommonPopup");
         manager.mpRewardSpecialPopup = MpReward(root, "MpRewardSpecialPopup");
+        foreach (var popup in root.GetComponentsInChildren<PopupTemplate>(true)) NavigateAmong(popup.GetComponentsInChildren<Button>(true));
         return canvas;
+    }
+
+    // A popup's buttons navigate to one another alone, as in the popup's prefab: up and left to the one before,
+    // down and right to the next, round from the last to the first.
+    static void NavigateAmong(Button[] buttons)
+    {
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            var previous = buttons[(i + buttons.Length - 1) % buttons.Length];
+            var next = buttons[(i + 1) % buttons.Length];
+            buttons[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = previous, selectOnLeft = previous, selectOnDown = next, selectOnRight = next };
+        }
     }
 
     static T Popup<T>(GameObject parent, string name, bool active = false) where T : PopupTemplate
