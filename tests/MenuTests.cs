@@ -499,7 +499,9 @@ public class MenuTests
         Assert.Equal("selected: " + Popups + "InApp1SalePopUp/Close", player.Do("pad down"));
         player.Do("pad submit");
         player.Do("wait 1");
-        Assert.DoesNotContain("InApp1SalePopUp", player.Screen());
+        var screen = player.Screen();
+        Assert.StartsWith("[Menu]", screen);
+        Assert.DoesNotContain("InApp1SalePopUp", screen);
         Assert.StartsWith("Menu/Lobby/", Commands.PathOf(Controller.selectedGameObject.transform));
         Assert.Equal(8, (int)Data.battery);
     }
