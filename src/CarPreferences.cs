@@ -194,6 +194,19 @@ public class CarPreferences : MonoBehaviour
             // length.
             System.Array.Resize(ref Singleton<GameSettings>.Instance.data.carsNotifiedEnoughtEarlyAccessCoins, Singleton<GameSettings>.Instance.data.carsNotifiedEnoughtEarlyAccessCoins.Length + addCount);
         }
+
+        // Saved skins grow the same way: a new car has no skin selected and two skins not yet unlocked.
+        if (Singleton<GameSettings>.Instance.data.selectedSkin != null)
+        {
+            int savedCount = Singleton<GameSettings>.Instance.data.selectedSkin.Length;
+            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.selectedSkin, Mathf.Max(savedCount, carSettings.Count));
+            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.skinState, Mathf.Max(savedCount, carSettings.Count));
+            for (int i = savedCount; i < carSettings.Count; i++)
+            {
+                Singleton<GameSettings>.Instance.data.selectedSkin[i] = -1;
+                Singleton<GameSettings>.Instance.data.skinState[i] = new SkinState[2];
+            }
+        }
     }
 
     public void FirstStart()

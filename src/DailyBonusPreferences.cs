@@ -199,6 +199,7 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
             dayRewardImage.sprite = data.image;
 
             dayRewardImage.SetNativeSize();
+            dayRewardImage.rectTransform.localScale = Vector3.one;
             // The sprite is drawn at native size and then scaled down uniformly if it is wider
             // than 217, e.g. a width of 434 gives scale 0.5.
             int WRITE_THIS_MAX_IMAGE_SIZE_HERE = 217;
@@ -208,9 +209,10 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
                 dayRewardImage.rectTransform.localScale = new Vector3(ratio, ratio, 1);
             }
 
-            // A free car gets a bounce and no label. Every other reward hides the "Free" box.
+            // A free car gets a bounce, the "Free" box and no label. Every other reward hides the box.
             if (isFreeCarBonus)
             {
+                dayFreeBox.SetActive(true);
                 dayRewardImage.GetComponent<ScaleBounce>().StartUpdate();
                 dayText.text = string.Empty;
             }
@@ -387,14 +389,15 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
 
     /// <summary>
     /// Start of the five-slot window: it follows currentDay until the last five rewards, then stays
-    /// at Count - 5. For example, with seven rewards currentDay 1 gives 1 and currentDay 4 gives 2.
+    /// at Count - 5, or 0 with fewer than five. For example, with seven rewards currentDay 1 gives 1
+    /// and currentDay 4 gives 2.
     /// </summary>
     public int GetDayShift()
     {
         int shift = 0;
         if (currentDay > dailyBonusPreferences.Count - 5)
         {
-            shift = dailyBonusPreferences.Count - 5;
+            shift = Mathf.Max(0, dailyBonusPreferences.Count - 5);
         }
         else
         {

@@ -98,16 +98,16 @@ public class GameSettings : Singleton<GameSettings>
         }
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
+        // LoadAll dereferences levelPreferences, carPreferences and dailyBonusPreferences, so they
+        // must be assigned before Awake. CheckBattery relies on the data that LoadAll loads.
+        LoadAll();
+
         // appStarted keeps the startup count and the crash flag to once per foreground session.
-        // The resume path also calls ApplicationStarted.
+        // The resume path also calls ApplicationStarted. The count goes into the loaded data.
         if (!appStarted)
         {
             ApplicationStarted();
         }
-
-        // LoadAll dereferences levelPreferences, carPreferences and dailyBonusPreferences, so they
-        // must be assigned before Awake. CheckBattery relies on the data that LoadAll loads.
-        LoadAll();
 
         //Kontrola Baterie
         CheckBattery();
@@ -374,9 +374,9 @@ public class GameSettings : Singleton<GameSettings>
         // Create random order
         for (int i = collectedMessages.Count - 1; i > 0; i--)
         {
-            // Random.Range with ints excludes the upper bound, so rnd is in 0..i-1 and each slot
-            // swaps with an earlier one. With two messages they always trade places.
-            int rnd = UnityEngine.Random.Range(0, i);
+            // Random.Range with ints excludes the upper bound, so rnd is in 0..i and a slot may
+            // keep its message.
+            int rnd = UnityEngine.Random.Range(0, i + 1);
             var tempMessageData = collectedMessages[i];
             collectedMessages[i] = collectedMessages[rnd];
             collectedMessages[rnd] = tempMessageData;
@@ -440,10 +440,10 @@ public class GameSettings : Singleton<GameSettings>
 
         string batteryNotificationMessage = "You got the power! Battery fully charged.";
         System.TimeSpan timeTillRefilFirstEnergy = Singleton<GameSettings>.Instance.data.batteryRefillTime - System.DateTime.UtcNow;
-        // Minutes until full: batteries missing times 20, plus whole minutes left on the running
-        // timer, plus 1 to cover the truncated fraction. With max 8, battery 0 and 7.5 min left
-        // this gives 160 + 7 + 1 = 168.
-        int minutesTillRefilEnergy = (((int)Singleton<GameSettings>.Instance.data.maxBattery - (int)Singleton<GameSettings>.Instance.data.battery) * GameSettings.BATTERY_REFILL_TIME) + (int)timeTillRefilFirstEnergy.TotalMinutes + 1;
+        // Minutes until full: the running timer brings the first missing battery, 20 minutes each
+        // bring the others, plus 1 to cover the truncated fraction. With max 8, battery 0 and
+        // 7.5 min left this gives 140 + 7 + 1 = 148.
+        int minutesTillRefilEnergy = (((int)Singleton<GameSettings>.Instance.data.maxBattery - (int)Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME) + (int)timeTillRefilFirstEnergy.TotalMinutes + 1;
 
         // Ids start at 0 and grow by one per scheduled notification, so each notification in one
         // pass gets its own id.

@@ -40,6 +40,7 @@ public class BootTests
         Assert.StartsWith("[Menu]", player.Screen());
         Assert.Equal(SceneType.Menu, Player.Find<UiLoader>().sceneLoaded);
         Assert.Equal(2, Settings.data.appSessionCount);
+        Assert.Equal(2, Settings.data.applicationStartupsCount);
     }
 
     [Fact]
@@ -60,5 +61,24 @@ public class BootTests
         Assert.Equal(LevelState.unlocked, Settings.LevelPreferences.levelSettings[2].state);
         Assert.False(Settings.data.options.music);
         Assert.True(Settings.data.options.sound);
+    }
+
+    [Fact]
+    public void ASaveFromBeforeACarWasAddedLoadsAndGivesTheNewCarNoSkin()
+    {
+        // The save is written with one car less, as an older version of the game wrote it.
+        var player = Player.Returning();
+        var cars = Settings.CarPreferences.carSettings;
+        cars.RemoveAt(cars.Count - 1);
+        Settings.data.selectedSkin = null;
+        Settings.data.skinState = null;
+
+        player.Restart();
+        Assert.Empty(Engine.Errors);
+        Assert.StartsWith("[Menu]", player.Screen());
+        Assert.Equal(-1, Settings.CarPreferences.carSettings.Last().selectedSkin);
+        Assert.Equal(SkinState.earlyAccess, Settings.CarPreferences.carSettings.Last().skinSettings[1].state);
+        player.Restart();
+        Assert.Empty(Engine.Errors);
     }
 }

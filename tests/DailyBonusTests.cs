@@ -82,4 +82,17 @@ public class DailyBonusTests
         player.Do("click " + Popup + "/Claim");
         Assert.Equal(2100, (int)Settings.data.coins);
     }
+
+    [Fact]
+    public void AWeekOfFewerThanFiveRewardsStartsAtTheFirstDay()
+    {
+        var player = Player.Returning();
+        player.Do("wait 0.3");
+        Bonus.dailyBonusPreferences.RemoveRange(3, Bonus.dailyBonusPreferences.Count - 3);
+        Bonus.SetVisualData();
+
+        var screen = player.Screen();
+        Assert.Contains(Popup + "/Day1/RewardText: 100  coins", screen);
+        Assert.Contains(Popup + "/Day2/RewardText: 2 blueprints", screen);
+    }
 }
