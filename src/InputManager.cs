@@ -119,7 +119,7 @@ public static class InputManager {
 							}
 						}
 					} 
-				} else if(touch.phase == TouchPhase.Ended){
+				} else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled){
 					if(touch.fingerId == rightTouchID){
 						rightTouchLatched = false;
 						rightTouchID = -1;

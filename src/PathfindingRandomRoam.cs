@@ -114,15 +114,17 @@ public class PathfindingRandomRoam : SimpleCar
         {
             // Once within 2 units of the target, a new target is sampled. The random point lies
             // within 60 units of the world origin, not of the car, and is snapped to area mask 1
-            // of the nav mesh.
+            // of the nav mesh; a point that does not snap is drawn again the next frame.
             Vector3 diff = finalPosition - myTransform.position;
             if (diff.magnitude < 2f)
             {
                 Vector3 pos =  UnityEngine.Random.insideUnitSphere * 60f;
                 NavMeshHit hit;
-                NavMesh.SamplePosition(pos, out hit, 60f, 1);
-                finalPosition = hit.position;
-                nmAgent.SetDestination(finalPosition);
+                if (NavMesh.SamplePosition(pos, out hit, 60f, 1))
+                {
+                    finalPosition = hit.position;
+                    nmAgent.SetDestination(finalPosition);
+                }
             }
 
             // The grid is painted every third frame. The counter is reset to zero so it stays
@@ -206,18 +208,18 @@ public class PathfindingRandomRoam : SimpleCar
 
     public Vector3 GetVelocity()
     {
-        // This averages the up to three entries of posHistory. It returns the zero vector while
-        // the history is empty.
+        // This averages the moves between the up to three entries of posHistory, per second. It
+        // returns the zero vector while the history holds fewer than two.
         Vector3 avgVelocity = Vector3.zero;
 
-        if (posHistory.Count > 0)
+        if (posHistory.Count > 1)
         {
-            for (int i = 0; i < posHistory.Count; i++)
+            for (int i = 1; i < posHistory.Count; i++)
             {
-                avgVelocity += posHistory[i];
+                avgVelocity += posHistory[i] - posHistory[i - 1];
             }
 
-            avgVelocity /= posHistory.Count;
+            avgVelocity /= (posHistory.Count - 1) * Time.deltaTime;
 
         }
 

@@ -50,6 +50,11 @@ public class PowerUp : Collectable
 			color.a = 1f;
 			this.powerUpAura.renderer.sharedMaterial.color = color;
 		}
+		// The timer's own material copy goes with it.
+		if (this.timerRenderer != null)
+		{
+			UnityEngine.Object.Destroy(this.timerRenderer.material);
+		}
 	}
 
 	private void Update()

@@ -154,6 +154,7 @@ public class RouteController : Singleton<RouteController>
         // When no pooled car matches, a new one is created and parked in limbo, so the next lookup
         // finds it.
         WaypointCarFollow tr = Instantiate(trafficPrefabs[trafficID], Vector3.one * 1000f, Quaternion.identity) as WaypointCarFollow;
+        tr.trafficID = trafficID;
         PushToTrafficLimbo(tr);
         return tr;
     }

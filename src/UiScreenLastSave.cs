@@ -117,7 +117,7 @@ public class UiScreenLastSave : MonoBehaviour {
 			this.countdownCoroutine = StartCoroutine (IE_Countdown());
 		} else {
 			Singleton<GameSettings>.Instance.data.showedLastScreen = true;
-			StartCoroutine (IE_StartFreeRepairAnimation());
+			this.countdownCoroutine = StartCoroutine (IE_StartFreeRepairAnimation());
 			countdownLabel.text = string.Empty;
 			countdownCircle.enabled = false;
 		}
@@ -188,7 +188,7 @@ public class UiScreenLastSave : MonoBehaviour {
 			Singleton<GameController> .Instance.carCamera.SetZoom (1);
 		}
 
-		// Null when the countdown was never started.
+		// Null when neither the countdown nor the first time's repair animation was started.
 		if (countdownCoroutine != null) {
 			StopCoroutine (countdownCoroutine);
 		}

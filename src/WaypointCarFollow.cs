@@ -143,8 +143,8 @@ public class WaypointCarFollow : SimpleCar
           float dist = 0f;
           Vector3 d;
           // Approximates the curve length with 10 straight segments at parameter steps of 0.1, so
-          // the car covers carSpeed world units per second. For example, a 5-unit curve at speed 2
-          // advances posDelta by 0.4 per second.
+          // the car covers actualCarSpeed world units per second. For example, a 5-unit curve at
+          // speed 2 advances posDelta by 0.4 per second.
           Vector3 previousPos = prevWaypoint.GetNextPosition(0, prevWaypoint.handles[newWPIndex].position, nextTarget, out d);
           for (int j = 1; j <= 10; ++j)
           {
@@ -152,7 +152,7 @@ public class WaypointCarFollow : SimpleCar
             dist += Vector3.Distance(previousPos, nextPos);
             previousPos = nextPos;
           }
-          posDelta += (Time.deltaTime / dist) * carSpeed;
+          posDelta += (Time.deltaTime / dist) * actualCarSpeed;
         }
         Quaternion lookRot = myTransform.rotation;
         // The look target is a short step along the curve tangent at the car's own height, so only
@@ -270,13 +270,13 @@ public class WaypointCarFollow : SimpleCar
   public Vector3 GetVelocity ()
   {
     Vector3 playerVelocity = Vector3.zero;
-    if (posHistory.Count > 0)
+    if (posHistory.Count > 1)
     {
-      for (int i = 0; i < posHistory.Count; ++i)
+      for (int i = 1; i < posHistory.Count; ++i)
       {
-        playerVelocity += posHistory[i];
+        playerVelocity += posHistory[i] - posHistory[i - 1];
       }
-      playerVelocity /= posHistory.Count;
+      playerVelocity /= (posHistory.Count - 1) * Time.deltaTime;
     }
     return playerVelocity;
   }
@@ -370,7 +370,7 @@ public class WaypointCarFollow : SimpleCar
       }
       for (int i = 0; i < myCachedRenderers.Length; ++i)
       {
-        myCachedRenderers[i].material.SetFloat("_Lerp", t - 1f);
+        myCachedRenderers[i].material.SetFloat("_Lerp", t);
       }
       t += Time.deltaTime * 3f;
       yield return new WaitForSeconds(Time.deltaTime);

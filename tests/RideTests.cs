@@ -104,14 +104,18 @@ public class RideTests
         var player = Tutorial();
         Settings.AddFreeSave(1);
         player.Do("tap");
-        player.Do("wait 35");
+        player.Do("wait 28");
+        for (int i = 0; i < 300 && !player.Screen().Contains("Canvas/LastSave/Panel/FreeButton"); i++) player.Do("frames 1");
         Assert.Contains("Canvas/Hud/OutOfFuel: OUT OF FUEL", player.Screen());
         Assert.Contains("Canvas/LastSave/Panel/FreeButton/Remaining: 1 free save left", player.Screen());
         Assert.DoesNotContain("BuyButton", player.Screen());
 
+        // Chosen at once, on the first showing: the free repair's animation does not start afterwards.
         player.Do("click Canvas/LastSave/Panel/FreeButton");
         Assert.Equal(0, (int)Data.freeSaves);
         Assert.False(GameStateManager.gamePaused);
+        player.Do("wait 1.2");
+        Assert.False(Player.Find<UiScreenLastSave>().freeRepairAnimation.isPlaying);
         player.Do("wait 10");
         Assert.Contains("Canvas/LastSave/Panel/Price/Value: 50", player.Screen());
         Assert.Contains("Canvas/LastSave/Panel/Coins: 2000", player.Screen());
@@ -184,6 +188,8 @@ public class RideTests
         player.Do("wait 6");
         var roaming = Player.Find<PathfindingRandomRoam>();
         Assert.NotEqual(new Vector3(12f, 0f, 0f), roaming.transform.position);
+        // Its velocity is its speed on the ground, wherever in the city it is.
+        Assert.InRange(roaming.GetVelocity().magnitude, 0.5f * roaming.nmAgent.speed, 1.5f * roaming.nmAgent.speed);
         roaming.gameObject.SetActive(false);
 
         var painted = MaskCamera.Instance.PercentCompleted;
@@ -195,6 +201,7 @@ public class RideTests
         Assert.True(MaskCamera.Instance.PercentCompleted < painted);
         player.Do("wait 1");
         Assert.NotEqual(at, traffic.MyTransform.position);
+        Assert.InRange(traffic.GetVelocity().magnitude, 0.5f * traffic.carSpeed, 1.5f * traffic.carSpeed);
 
         // The player's car runs into it: it turns to the player's paint.
         Ride.CarScript.transform.position = traffic.MyTransform.position;
@@ -233,7 +240,7 @@ public class RideTests
         player.Do("steer left");
         player.Do("wait 0.75");
         player.Do("steer none");
-        player.Do("wait 0.5");
+        player.Do("wait 0.75");
         Assert.Contains("Canvas/Hud/Damage/Value: 25%", player.Screen());
         var traffic = Player.Find<WaypointCarFollow>();
         var at = traffic.MyTransform.position;

@@ -7,5 +7,6 @@ namespace UnityEngine
         Moved = 1,
         Stationary = 2,
         Ended = 3,
+        Canceled = 4,
     }
 }
