@@ -188,7 +188,7 @@ public class MPGameGui : Singleton<MPGameGui>, IGameGui
 
         healthIconRectTransform.localPosition = new Vector2(healthRectTransform.rect.width * icP, healthIconRectTransform.localPosition.y);
 
-        if (percent < 100f && percent > 0)
+        if (percent < 1f && percent > 0)
             PlayHealthAnimation();
     }
     #endregion HEALTH

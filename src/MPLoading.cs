@@ -23,6 +23,8 @@ public class MPLoading : Singleton<MPLoading>
     /// </summary>
     public void FadeIn()
     {
+        // Stops a running fade-out, which would hide the screen again at its end.
+        if (fadeOut != null) StopCoroutine(fadeOut);
         fadeIn = StartCoroutine(IE_FadeIn());
     }
 

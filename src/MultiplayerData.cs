@@ -234,6 +234,7 @@ public class MultiplayerData : Singleton<MultiplayerData> {
 		// Progress reads 0 until each callback sets it, and stays 0 when not logged in.
 		leaderboardProgressCommon=0;
 		leaderboardProgressSpecial=0;
+		leaderboardProgressLegendary=0;
 		if(WebAccount.LoginInfo.getInstance().IsPlayerLoggedIn()) {
 			WebAccount.Operations.GetInstance().CommonLeaderboardSaveScore(
 				WebAccount.LoginInfo.getInstance().commonSettingsId, score, carIndex, skinIndex, 

@@ -220,9 +220,9 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 				// content, so later joiners stop receiving them.
 				raiseEventOptions.CachingOption = (EventCaching.RemoveFromRoomCache);
 				PhotonNetwork.RaiseEvent(18, hashtable, true, raiseEventOptions);
-				if (!LobbyController.IsNull && !MultiplayerPowerUpManager.IsNull)
+				// A leaving player who never set a Team property has bought nothing for a team.
+				if (!LobbyController.IsNull && !MultiplayerPowerUpManager.IsNull && otherPlayer.customProperties[PlayerProperties.Team] != null)
 				{
-					// The unboxing cast throws if the leaving player never set a Team property.
 					MultiplayerPowerUpManager.Instance.RequestRemoveBoughtPuOfDisconnectedPlayer(otherPlayer.ID, (int)otherPlayer.customProperties[PlayerProperties.Team]);
 				}
 			}

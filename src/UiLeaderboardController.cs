@@ -30,6 +30,7 @@ public class UiLeaderboardController : MonoBehaviour
     private List<SpecialLeaderboardLine> specialData;
     private List<LegendaryLeaderboardLine> legendaryData;
     private bool shouldSetGrid = true;
+    private int loadCount;
     public bool isLoaded { get; private set; }
 
     public int myRank { get; private set; }
@@ -75,10 +76,13 @@ public class UiLeaderboardController : MonoBehaviour
 
     /// <summary>
     /// Destroys the shown rows and the separator but keeps the cached lists. Every Load call runs
-    /// this first, so rows from the previous category never stay on screen.
+    /// this first, so rows from the previous category never stay on screen, and a load still
+    /// waiting or asking the server builds nothing.
     /// </summary>
     public void Clear()
     {
+        loadCount++;
+        StopAllCoroutines();
         isLoaded = false;
         if (lines != null)
         {
@@ -103,10 +107,11 @@ public class UiLeaderboardController : MonoBehaviour
     /// <summary>
     /// A cached list that is non-empty is rebuilt after a 0.3 second wait. Otherwise the server
     /// list is requested, and the rows are built in the callback. A null list in the callback
-    /// builds nothing.
+    /// builds nothing and takes the loading sign away.
     /// </summary>
     IEnumerator IE_LoadLeaderboardCommon()
     {
+        int load = loadCount;
         if (lines == null)
         {
             lines = new List<UiLeaderboardLine>();
@@ -129,12 +134,20 @@ public class UiLeaderboardController : MonoBehaviour
         {
             Operations.GetInstance().GetCommonLeaderboard2(false, (e, l) =>
             {
+                if (load != loadCount)
+                {
+                    return;
+                }
                 if (l != null)
                 {
                     // Only the shortened list is cached, so a later load from the cache does not
                     // shorten it again.
                     commonData = new List<CommonLeaderboardLine>(CutDataCommon(l));
                     PopulateCommonLeaderboard(commonData);
+                }
+                else
+                {
+                    loading.SetActive(false);
                 }
             }
             );
@@ -391,6 +404,7 @@ public class UiLeaderboardController : MonoBehaviour
 
     IEnumerator IE_LoadLeaderboardSpecial()
     {
+        int load = loadCount;
         if (lines == null)
         {
             lines = new List<UiLeaderboardLine>();
@@ -410,10 +424,18 @@ public class UiLeaderboardController : MonoBehaviour
 
             Operations.GetInstance().GetSpecialLeaderboard2(false, (e, l) =>
             {
+                if (load != loadCount)
+                {
+                    return;
+                }
                 if (l != null)
                 {
                     specialData = new List<SpecialLeaderboardLine>(CutDataSpecial(l));
                     PopulateSpecialLeaderboard(specialData);
+                }
+                else
+                {
+                    loading.SetActive(false);
                 }
             }
             );
@@ -639,6 +661,7 @@ public class UiLeaderboardController : MonoBehaviour
 
     IEnumerator IE_LoadLeaderboardLegendary()
     {
+        int load = loadCount;
         if (lines == null)
         {
             lines = new List<UiLeaderboardLine>();
@@ -658,10 +681,18 @@ public class UiLeaderboardController : MonoBehaviour
         {
             Operations.GetInstance().GetLegendaryLeaderboard2(false, (e, l) =>
             {
+                if (load != loadCount)
+                {
+                    return;
+                }
                 if (l != null)
                 {
                     legendaryData = new List<LegendaryLeaderboardLine>(CutDataLegendary(l));
                     PopulateLegendaryLeaderboard(legendaryData);
+                }
+                else
+                {
+                    loading.SetActive(false);
                 }
             }
             );

@@ -84,6 +84,7 @@ public class UiScreenMpAfter : UiScreen
         this.hidingAfter1Buttons = false;
         this.coinRewardingAnimationFinished = false;
         this.blueprintRewardingAnimationFinisher = false;
+        this.after1ButtonsCanvas.alpha = 1f;
         buttonsFader.Hide(true);
 
         uiMainBar.SetVisual();

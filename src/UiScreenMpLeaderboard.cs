@@ -221,6 +221,11 @@ public class UiScreenMpLeaderboard : UiScreen
                 tierRewardController.LoadCommon(freshData);
                 Operations.GetInstance().GetPlayerCountLeaderboardCommon((arg1, arg2) =>
                 {
+                    // A count that comes after another league was chosen is not shown.
+                    if (selectedLeaderboard != type)
+                    {
+                        return;
+                    }
                     if (arg1 != null)
                     {
                         leaderboardPeopleCount.text = "N/A";
@@ -242,6 +247,10 @@ public class UiScreenMpLeaderboard : UiScreen
                 tierRewardController.LoadSpecial(freshData);
                 Operations.GetInstance().GetPlayerCountLeaderboardSpecial((arg1, arg2) =>
                 {
+                    if (selectedLeaderboard != type)
+                    {
+                        return;
+                    }
                     if (arg1 != null)
                     {
                         leaderboardPeopleCount.text = "N/A";
@@ -262,6 +271,10 @@ public class UiScreenMpLeaderboard : UiScreen
                 tierRewardController.LoadLegendary();
                 Operations.GetInstance().GetPlayerCountLeaderboardLegendary((arg1, arg2) =>
                 {
+                    if (selectedLeaderboard != type)
+                    {
+                        return;
+                    }
                     if (arg1 != null)
                     {
                         leaderboardPeopleCount.text = "N/A";

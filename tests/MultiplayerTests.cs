@@ -286,6 +286,20 @@ public class MultiplayerTests
         Assert.Contains("Menu/Leaderboards/Board/Rewards/Tier(Clone)/Content/RewardCrown1: Gold crown", screen);
         Assert.DoesNotContain("Menu/Leaderboards/Board/Time", screen);
         Assert.Empty(Engine.Errors);
+
+        // A league loaded again while its last load still waits shows its rows once; a load that
+        // fails takes the loading sign away.
+        var board = Player.Find<UiLeaderboardController>();
+        int rows = Regex.Matches(screen, @"Row\(Clone\)/Rank").Count;
+        board.LoadLeaderboardLegendary();
+        board.LoadLeaderboardLegendary();
+        player.Do("wait 1");
+        Assert.Equal(rows, Regex.Matches(player.Screen(), @"Row\(Clone\)/Rank").Count);
+        board.ClearData();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        board.LoadLeaderboardCommon();
+        player.Do("frames 2");
+        Assert.False(board.loading.activeSelf);
     }
 
     [Fact]
