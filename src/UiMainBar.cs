@@ -339,8 +339,8 @@ public class UiMainBar : MonoBehaviour {
 		bool isAnimationFinished = false;
 		int lastCount = 0;
 
-		// Changes of 3 or fewer skip the loop and play a one-shot each time the truncated value
-		// passes lastCount, which starts at zero.
+		// Changes of 3 or fewer skip the loop and, with sound, play a one-shot each time the
+		// truncated value passes lastCount, which starts at zero.
 		if (absBlueprints > 0 && withSound && absBlueprints > 3) {
 			Singleton<MusicManager>.Instance.PlaySound(MusicManager.SoundType.CoinsLoop, true);
 			isPlayingSoundBlueprints = true;
@@ -360,7 +360,7 @@ public class UiMainBar : MonoBehaviour {
 						blueprintsText.text = Functions.GetCurrencyFormat((int)animatedBlueprints);
 					}
 
-					if ((int)animatedBlueprints > lastCount && absBlueprints <= 3) {
+					if ((int)animatedBlueprints > lastCount && absBlueprints <= 3 && withSound) {
 						lastCount = (int)animatedBlueprints;
 						Singleton<MusicManager>.Instance.PlayOneShotSound (MusicManager.SoundType.CoinsLoop);
 					}
@@ -375,7 +375,7 @@ public class UiMainBar : MonoBehaviour {
 						blueprintsText.text = Functions.GetCurrencyFormat((int)animatedBlueprints);
 					}
 
-					if ((int)animatedBlueprints > lastCount && absBlueprints <= 3) {
+					if ((int)animatedBlueprints > lastCount && absBlueprints <= 3 && withSound) {
 						lastCount = (int)animatedBlueprints;
 						Singleton<MusicManager>.Instance.PlayOneShotSound (MusicManager.SoundType.CoinsLoop);
 					}

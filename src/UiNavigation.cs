@@ -13,6 +13,7 @@ public class UiNavigation : MonoBehaviour, IMoveHandler {
 	/// can skip its own choice.
 	/// </summary>
 	public bool foundLastSelectable											{ get; private set;}
+	int moveFrame;
 
 	public Selectable mainSelectable										= null;
 	public UiNavigation navigation											= null;
@@ -31,7 +32,7 @@ public class UiNavigation : MonoBehaviour, IMoveHandler {
 	public Selectable failedSelectOnLeft									= null;
 	public Selectable failedSelectOnRight									= null;
 
-	void Start() {
+	protected virtual void Start() {
 
 
 		if (mainSelectable == null) {
@@ -44,6 +45,7 @@ public class UiNavigation : MonoBehaviour, IMoveHandler {
 
 		// Cleared on every move so a result from an earlier move is never reused.
 		foundLastSelectable	= false;
+		moveFrame = Time.frameCount;
 
 		// automatic
 		if (mainSelectable.navigation.mode != Navigation.Mode.Explicit) {
@@ -51,9 +53,9 @@ public class UiNavigation : MonoBehaviour, IMoveHandler {
 
 			Selectable newSelectable						= null;
 
-			// If the linked handler already chose a target for this move, this one leaves the
-			// selection alone.
-			if (navigation != null && navigation.foundLastSelectable) {
+			// If the linked handler already chose a target for this move (in this frame), this one
+			// leaves the selection alone.
+			if (navigation != null && navigation.foundLastSelectable && navigation.moveFrame == Time.frameCount) {
 				foundLastSelectable 						= true;
 			}
 

@@ -47,11 +47,11 @@ public class UiNavigationScrollBar : MonoBehaviour, IMoveHandler {
 	}
 
     /// <summary>
-    /// Throws on a null entry.
+    /// A null entry is not selectable.
     /// </summary>
     private bool isSelectable(Selectable selectable) {
 
-        if (selectable.gameObject.activeInHierarchy && selectable.enabled && selectable.interactable) {
+        if (selectable != null && selectable.gameObject.activeInHierarchy && selectable.enabled && selectable.interactable) {
             return true;
         }
 

@@ -14,8 +14,8 @@ public class UiNavigationScrollRect : UiNavigation {
     public UiScrollRectCenter scrollRectCenter                              = null;
 
 
-    void Start() {
-        
+    protected override void Start() {
+        base.Start();
     }
 
     public override void OnMove(AxisEventData eventData) {

@@ -138,6 +138,6 @@ public class UiScreenOptions : UiScreen
 		deviceInfo = SystemInfoModel;
 		OSInfo = SystemInfoOS;
 
-		Application.OpenURL(string.Format("mailto:support@help.example?subject=Splash%20Cars%20Feedback&body=%0ADevice:{0}%20iOS:{1}", deviceInfo, OSInfo));
+		Application.OpenURL(string.Format("mailto:support@help.example?subject=Splash%20Cars%20Feedback&body=%0ADevice:{0}%20iOS:{1}", System.Uri.EscapeDataString(deviceInfo), System.Uri.EscapeDataString(OSInfo)));
 	}
 }

@@ -141,7 +141,7 @@ public class UiScrollRectCenter : MonoBehaviour, IEventSystemHandler, IBeginDrag
 			float velocityX = scrollRect.velocity.x;
 			if (velocityX < -200f)
 			{
-				if (Mathf.Abs(velocityX) > 3000f && minButtonNum + step < absDistances.Length)
+				if (Mathf.Abs(velocityX) > 3000f && minButtonNum + step + 1 < absDistances.Length)
 				{
 					step = 2;
 				}
@@ -152,11 +152,11 @@ public class UiScrollRectCenter : MonoBehaviour, IEventSystemHandler, IBeginDrag
 			}
 			else if (velocityX > 200f)
 			{
-				if (Mathf.Abs(velocityX) > 3000f && minButtonNum - step < absDistances.Length)
+				if (Mathf.Abs(velocityX) > 3000f && minButtonNum - step - 1 >= 0)
 				{
 					step = 2;
 				}
-				if (minButtonNum - step < absDistances.Length)
+				if (minButtonNum - step >= 0)
 				{
 					CenterOn(minButtonNum - step, DEFAULT_SPEED);
 				}
@@ -230,7 +230,7 @@ public class UiScrollRectCenter : MonoBehaviour, IEventSystemHandler, IBeginDrag
 		// reported here.
 		if (currentCenteredIndex == centeringOnIndex && onCenter != null)
 		{
-			onCenter(minButtonNum, items[minButtonNum]);
+			onCenter(centeringOnIndex, items[centeringOnIndex]);
 		}
 	}
 
@@ -250,7 +250,7 @@ public class UiScrollRectCenter : MonoBehaviour, IEventSystemHandler, IBeginDrag
 		centeringOnObjectSpeed = speed;
 		if (currentCenteredIndex == centeringOnIndex && onCenter != null)
 		{
-			onCenter(minButtonNum, items[minButtonNum]);
+			onCenter(centeringOnIndex, items[centeringOnIndex]);
 		}
 	}
 

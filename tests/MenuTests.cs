@@ -95,6 +95,10 @@ public class MenuTests
         player.Do("frames 2");
         Assert.Contains("Menu/Options/LanguagesPanel/English", player.Screen());
 
+        // The mail to support carries the device, its spaces encoded.
+        player.Do("click Menu/Options/Mail");
+        Assert.EndsWith("Device:StandIn%2C%20model%3A%20StandIn%20Device%20iOS:StandIn%20OS", Application.lastOpenedURL);
+
         player.Restart();
         Go(player, "Menu/MainMenu/Options");
         Assert.False(Commands.Find("Menu/Options/Sound").GetComponent<UnityEngine.UI.Toggle>().isOn);
