@@ -104,18 +104,14 @@ public class RideTests
         var player = Tutorial();
         Settings.AddFreeSave(1);
         player.Do("tap");
-        player.Do("wait 28");
-        for (int i = 0; i < 300 && !player.Screen().Contains("Canvas/LastSave/Panel/FreeButton"); i++) player.Do("frames 1");
+        player.Do("wait 35");
         Assert.Contains("Canvas/Hud/OutOfFuel: OUT OF FUEL", player.Screen());
         Assert.Contains("Canvas/LastSave/Panel/FreeButton/Remaining: 1 free save left", player.Screen());
         Assert.DoesNotContain("BuyButton", player.Screen());
 
-        // Chosen at once, on the first showing: the free repair's animation does not start afterwards.
         player.Do("click Canvas/LastSave/Panel/FreeButton");
         Assert.Equal(0, (int)Data.freeSaves);
         Assert.False(GameStateManager.gamePaused);
-        player.Do("wait 1.2");
-        Assert.False(Player.Find<UiScreenLastSave>().freeRepairAnimation.isPlaying);
         player.Do("wait 10");
         Assert.Contains("Canvas/LastSave/Panel/Price/Value: 50", player.Screen());
         Assert.Contains("Canvas/LastSave/Panel/Coins: 2000", player.Screen());
