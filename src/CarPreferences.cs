@@ -196,11 +196,16 @@ public class CarPreferences : MonoBehaviour
         }
 
         // Saved skins grow the same way: a new car has no skin selected and two skins not yet unlocked.
-        if (Singleton<GameSettings>.Instance.data.selectedSkin != null)
+        if (Singleton<GameSettings>.Instance.data.selectedSkin == null)
         {
-            int savedCount = Singleton<GameSettings>.Instance.data.selectedSkin.Length;
-            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.selectedSkin, Mathf.Max(savedCount, carSettings.Count));
-            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.skinState, Mathf.Max(savedCount, carSettings.Count));
+            return;
+        }
+        int savedCount = Singleton<GameSettings>.Instance.data.selectedSkin.Length;
+        addCount = carSettings.Count - savedCount;
+        if (addCount > 0)
+        {
+            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.selectedSkin, savedCount + addCount);
+            System.Array.Resize(ref Singleton<GameSettings>.Instance.data.skinState, savedCount + addCount);
             for (int i = savedCount; i < carSettings.Count; i++)
             {
                 Singleton<GameSettings>.Instance.data.selectedSkin[i] = -1;
