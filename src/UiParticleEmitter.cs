@@ -66,7 +66,7 @@ public class UiParticleEmitter : MonoBehaviour
 		// A null mTransform marks the first call, so the lists are created only once.
 		if (mTransform == null)
 		{
-			mTransform = base.transform;
+			mTransform = transform;
 			particles = new List<Transform>();
 			images = new List<Image>();
 			Reset();
@@ -118,7 +118,7 @@ public class UiParticleEmitter : MonoBehaviour
 					// Scales relative to a 642-pixel-high screen; for example, 1284 px doubles the
 					// prefab scale. It is set before SetParent, which keeps world scale, while the
 					// unscaled branch sets local scale after parenting.
-					particles[particles.Count - 1].localScale = new Vector2((float)Screen.height / 642f * particles[particles.Count - 1].localScale.x * scale, (float)Screen.height / 642f * particles[particles.Count - 1].localScale.y * scale);
+					particles[particles.Count - 1].localScale = new Vector2(Screen.height / 642f * particles[particles.Count - 1].localScale.x * scale, Screen.height / 642f * particles[particles.Count - 1].localScale.y * scale);
 				}
 				particles[particles.Count - 1].SetParent(mTransform);
 				if (!scaleForScreenSize)
@@ -137,7 +137,7 @@ public class UiParticleEmitter : MonoBehaviour
 			}
 		}
 		// True while any spawned particle is still moving this frame.
-		bool flag = false;
+		bool anyMoving = false;
 		for (int i = 0; i < particles.Count; i++)
 		{
 			// particles and images share indices; a disabled image marks an arrived particle,
@@ -146,7 +146,7 @@ public class UiParticleEmitter : MonoBehaviour
 			{
 				continue;
 			}
-			flag = true;
+			anyMoving = true;
 			// Lerping by a fraction each frame never lands exactly on the target, hence the
 			// distance threshold. If deltaTime * speed is 1 or more, the particle jumps straight
 			// to the target.
@@ -169,7 +169,7 @@ public class UiParticleEmitter : MonoBehaviour
 				}
 			}
 		}
-		if (!flag && spriteGenerated >= amount)
+		if (!anyMoving && spriteGenerated >= amount)
 		{
 			// Reset runs before onFinished, so the callback can call Activate again without its
 			// new particles being destroyed.
