@@ -106,11 +106,11 @@ public class UiMainBar : MonoBehaviour {
 		if (!Singleton<GameSettings>.Instance.UnlimitedBatteries) {
 			if (batteryTime != null) {
 				if ((int)Singleton<GameSettings>.Instance.data.battery < (int)Singleton<GameSettings>.Instance.data.maxBattery) {
-					TimeSpan timeTemp = Singleton<GameSettings>.Instance.data.batteryRefillTime - DateTime.UtcNow;
-					if (timeTemp.TotalSeconds > 0) {
+					TimeSpan timeLeft = Singleton<GameSettings>.Instance.data.batteryRefillTime - DateTime.UtcNow;
+					if (timeLeft.TotalSeconds > 0) {
 						// Only the minute and second parts are shown, so a span of 1:02:03 reads
 						// 02:03.
-						batteryTime.text = string.Format ("{0:D2}:{1:D2}", timeTemp.Minutes, timeTemp.Seconds);
+						batteryTime.text = string.Format ("{0:D2}:{1:D2}", timeLeft.Minutes, timeLeft.Seconds);
 					}
 				} else {
 					batteryTime.text = string.Empty;
@@ -414,32 +414,32 @@ public class UiMainBar : MonoBehaviour {
 	private IEnumerator IE_ShowUnlimitedBatPopUp(){
 		showUnlimitedPopUp = true;
 
-		WaitForEndOfFrame w = new WaitForEndOfFrame ();
+		WaitForEndOfFrame waitForEndOfFrame = new WaitForEndOfFrame ();
 
-		int speed = 1; //1 = subir, -1 = bajar
+		int direction = 1; //1 = subir, -1 = bajar
 
 		while (true) {
-			if (speed == 1) {
+			if (direction == 1) {
 				unlimitedBattPopUp.alpha += Time.deltaTime * 3;
 				// CanvasGroup clamps alpha to 0..1, so these limits are always reached.
 				if (unlimitedBattPopUp.alpha >= 1) {
-					speed = -1;
+					direction = -1;
 					yield return new WaitForSeconds (1.0f);
 				}
-			} else if (speed == -1) {
+			} else if (direction == -1) {
 				unlimitedBattPopUp.alpha -= Time.deltaTime * 3;
 				if (unlimitedBattPopUp.alpha <= 0) {
 					showUnlimitedPopUp = false;
 					yield break;
 				}
 			}
-			yield return w;
+			yield return waitForEndOfFrame;
 		}
 	}
 
-	public void SetBatteryVisibility (bool v) {
+	public void SetBatteryVisibility (bool visible) {
 		if (batteryObject != null)
-			batteryObject.SetActive (v);
+			batteryObject.SetActive (visible);
 	}
 
 }
