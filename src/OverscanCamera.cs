@@ -29,8 +29,8 @@ public class OverscanCamera : MonoBehaviour {
         }
     }
 
-    public void SetCamera(Camera c) {
-        this.camera = c;
+    public void SetCamera(Camera camera) {
+        this.camera = camera;
     }
 
     public Camera GetCamera() {

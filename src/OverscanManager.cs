@@ -46,8 +46,8 @@ public class OverscanManager : Singleton<OverscanManager> {
          registeredCameras.Add(camera);
     }
 
-    public void RegisterOverscanCanvas(OverscanCanvas scaler) {
-         registeredCanvases.Add(scaler);
+    public void RegisterOverscanCanvas(OverscanCanvas canvas) {
+         registeredCanvases.Add(canvas);
     }
 
     public void ClearRegister() {
