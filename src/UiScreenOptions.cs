@@ -128,15 +128,9 @@ public class UiScreenOptions : UiScreen
 	{
 		Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.Click);
 
-		string deviceInfo = string.Empty;
-		string OSInfo = string.Empty;
-
 		// Device name, model and OS go into the mail body to help support identify the device.
-		var SystemInfoModel = SystemInfo.deviceName + ", model: " + SystemInfo.deviceModel;
-		var SystemInfoOS = SystemInfo.operatingSystem;
-
-		deviceInfo = SystemInfoModel;
-		OSInfo = SystemInfoOS;
+		string deviceInfo = SystemInfo.deviceName + ", model: " + SystemInfo.deviceModel;
+		string OSInfo = SystemInfo.operatingSystem;
 
 		Application.OpenURL(string.Format("mailto:support@help.example?subject=Splash%20Cars%20Feedback&body=%0ADevice:{0}%20iOS:{1}", System.Uri.EscapeDataString(deviceInfo), System.Uri.EscapeDataString(OSInfo)));
 	}
