@@ -172,14 +172,14 @@ public class UiScreenStoreCars : UiScreen
             return;
         }
         PadController pad = Singleton<Controller>.Instance.pad;
-        int dir = pad.GetDirection(ControllerAnalogs.LSX);
-        int dir2 = pad.GetDirection(ControllerAnalogs.RSX);
+        int leftStickDir = pad.GetDirection(ControllerAnalogs.LSX);
+        int rightStickDir = pad.GetDirection(ControllerAnalogs.RSX);
         int index = uiScrollRectCenter.currentCenteredIndex;
-        if ((pad.isPressed(ControllerButtons.DPAD_RIGHT) || dir == 1 || dir2 == 1) && index + 1 < cars.Count)
+        if ((pad.isPressed(ControllerButtons.DPAD_RIGHT) || leftStickDir == 1 || rightStickDir == 1) && index + 1 < cars.Count)
         {
             uiScrollRectCenter.CenterOn(index + 1, 5f);
         }
-        if ((pad.isPressed(ControllerButtons.DPAD_LEFT) || dir == -1 || dir2 == -1) && index - 1 >= 0)
+        if ((pad.isPressed(ControllerButtons.DPAD_LEFT) || leftStickDir == -1 || rightStickDir == -1) && index - 1 >= 0)
         {
             uiScrollRectCenter.CenterOn(index - 1, 5f);
         }

@@ -201,10 +201,10 @@ public class UiStoreItemCar : MonoBehaviour
             }
 
             // Update skin with keyboard/pad
-            int dir = Singleton<Controller>.Instance.pad.GetDirection(ControllerAnalogs.LSX);
-            int dir2 = Singleton<Controller>.Instance.pad.GetDirection(ControllerAnalogs.RSX);
+            int leftStickDir = Singleton<Controller>.Instance.pad.GetDirection(ControllerAnalogs.LSX);
+            int rightStickDir = Singleton<Controller>.Instance.pad.GetDirection(ControllerAnalogs.RSX);
 
-            if (Singleton<Controller>.Instance.pad.isPressed(ControllerButtons.DPAD_RIGHT) || dir == 1 || dir2 == 1)
+            if (Singleton<Controller>.Instance.pad.isPressed(ControllerButtons.DPAD_RIGHT) || leftStickDir == 1 || rightStickDir == 1)
             {
                 // Bounded by the number of skin outlines, so the scroll cannot run past the last
                 // slot.
@@ -212,7 +212,7 @@ public class UiStoreItemCar : MonoBehaviour
                     skinScrollRectCenter.CenterOn(skinScrollRectCenter.currentCenteredIndex + 1, 5f);
             }
 
-            if (Singleton<Controller>.Instance.pad.isPressed(ControllerButtons.DPAD_LEFT) || dir == -1 || dir2 == -1)
+            if (Singleton<Controller>.Instance.pad.isPressed(ControllerButtons.DPAD_LEFT) || leftStickDir == -1 || rightStickDir == -1)
             {
                 if (skinScrollRectCenter.currentCenteredIndex - 1 >= 0)
                     skinScrollRectCenter.CenterOn(skinScrollRectCenter.currentCenteredIndex - 1, 5f);
@@ -515,12 +515,12 @@ public class UiStoreItemCar : MonoBehaviour
             price = car.coinPriceEarlyAccess;
             blueprintPrice.text = car.blueprintPrice.ToString();
             blueprints = car.blueprintPrice;
-            int typeObtain = 0;
+            int level = 0;
             int percent = 0;
-            // typeObtain and percent are filled only when the reward exists; the fallback text is
+            // level and percent are filled only when the reward exists; the fallback text is
             // used otherwise.
-            if(Singleton<GameSettings>.Instance.LevelPreferences.ExistReward(Rewards.UnlockCarPrice, false, out typeObtain, out percent))
-                textComplete.text = string.Format(I2.Loc.ScriptLocalization.Get("COMPLETE PERCENT IN"), percent, typeObtain);
+            if(Singleton<GameSettings>.Instance.LevelPreferences.ExistReward(Rewards.UnlockCarPrice, false, out level, out percent))
+                textComplete.text = string.Format(I2.Loc.ScriptLocalization.Get("COMPLETE PERCENT IN"), percent, level);
             else
                 textComplete.text = I2.Loc.ScriptLocalization.Get("EARLY ACCESS PRICE");
 
