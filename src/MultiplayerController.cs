@@ -129,7 +129,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		else
 		{
 			mpData.SendScore(
-				-70,
+				MultiplayerSettings.PENALTY_FOR_DISCONNECTION,
 				GameSettings.Instance.CarPreferences.selectedCarIndex,
 				GameSettings.Instance.CarPreferences.carSettings[GameSettings.Instance.CarPreferences.selectedCarIndex].selectedSkin);
 
@@ -149,7 +149,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				InitGame(data);
 			}
@@ -168,7 +168,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				StartCoroutine(IE_StartCountdown((double)data["time"]));
 			}
@@ -179,7 +179,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				if (data.ContainsKey("team1Group"))
 				{
@@ -202,7 +202,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				Singleton<CollectableManager>.Instance.GenerateMP(Collectables.coin, (Vector2[])data["positions"]);
 			}
@@ -213,7 +213,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				Singleton<CollectableManager>.Instance.GenerateMP(Collectables.fuel, (Vector2[])data["positions"]);
 			}
@@ -224,7 +224,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 
 				Singleton<CollectableManager>.Instance.GenerateMP(Collectables.blueprint, (Vector2[])data["positions"]);
 			}
@@ -239,9 +239,9 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 			break;
 
 		case (byte)SplashCars.EventCode.PlayerDisconnected:
-			int t = (int)data["team"];
-			int id = (int)data["lobbyID"];
-			SetPlayerDisconnected(t, id);
+			int disconnectedTeam = (int)data["team"];
+			int disconnectedLobbyID = (int)data["lobbyID"];
+			SetPlayerDisconnected(disconnectedTeam, disconnectedLobbyID);
 			break;
 
 		case (byte)SplashCars.EventCode.RequestEndGameEarly:
@@ -330,29 +330,29 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 
 	private bool AllPlayersReady()
 	{
-		bool flag = true;
+		bool allReady = true;
 		for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
 		{
 			PhotonPlayer player = PhotonNetwork.playerList[i];
 			if (!player.customProperties.ContainsKey(PlayerProperties.PlayerReady))
-				flag = false;
+				allReady = false;
 		}
-		return flag;
+		return allReady;
 	}
 
 	private bool AllPlayersGUIInitDone()
 	{
-		bool flag = true;
+		bool allDone = true;
 		for (int i = 0; i < PhotonNetwork.playerList.Length; i++)
 		{
 			PhotonPlayer player = PhotonNetwork.playerList[i];
 			if (!player.customProperties.ContainsKey(PlayerProperties.InitDone))
-				flag = false;
+				allDone = false;
 		}
-		return flag;
+		return allDone;
 	}
 
-	public void ReqisterRequestID(int reqID)
+	public void RegisterRequestID(int reqID)
 	{
 		registeredRequestIDs.Add(reqID);
 		if(registeredRequestIDs.Count > 200)
@@ -559,10 +559,10 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		if (Singleton<CollectableManager>.Instance.generatedFuelCount < level.fuelCanistersCount
 			&& gameTimer < MultiplayerSettings.Instance.gameTime - time * Singleton<CollectableManager>.Instance.generatedFuelCount)
 		{
-			int gen = Random.Range(1, 3);
-			gen = Mathf.Clamp(gen, 0, level.fuelCanistersCount - Singleton<CollectableManager>.Instance.generatedFuelCount);
+			int generationCount = Random.Range(1, 3);
+			generationCount = Mathf.Clamp(generationCount, 0, level.fuelCanistersCount - Singleton<CollectableManager>.Instance.generatedFuelCount);
 			
-			Vector2[] positions = Singleton<CollectableManager>.Instance.GenerateCollectablePositions(gen);
+			Vector2[] positions = Singleton<CollectableManager>.Instance.GenerateCollectablePositions(generationCount);
 			if (positions.Length > 0)
 			{
 				Singleton<CollectableManager>.Instance.generatedFuelCount += positions.Length;
@@ -723,7 +723,7 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 				playersInfo[i].carScript.SetGridUpdateState(false);
 		}
 
-		ColliderSendMessage[] cs = FindObjectsOfType<ColliderSendMessage>() as ColliderSendMessage[];
+		ColliderSendMessage[] cs = FindObjectsOfType<ColliderSendMessage>();
 		if(cs != null)
 		{
 			for (int i = 0; i < cs.Length; i++)
@@ -749,10 +749,10 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 			object teamID;
 			object lobbyID;
 
-			bool found = playerList[i].customProperties.TryGetValue(PlayerProperties.Team, out teamID);
-			bool found2 = playerList[i].customProperties.TryGetValue(PlayerProperties.LobbyID, out lobbyID);
+			bool hasTeam = playerList[i].customProperties.TryGetValue(PlayerProperties.Team, out teamID);
+			bool hasLobbyID = playerList[i].customProperties.TryGetValue(PlayerProperties.LobbyID, out lobbyID);
 
-			if (found && found2 && carTeamLobbyID == (int)lobbyID)
+			if (hasTeam && hasLobbyID && carTeamLobbyID == (int)lobbyID)
 			{
 				if (carTeamLobbyID == myLobbyID)
 					myTeamID = (int)teamID;
@@ -1005,10 +1005,10 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		int team1Power = (int)PhotonNetwork.room.customProperties["power1"];
 		int team2Power = (int)PhotonNetwork.room.customProperties["power2"];
 
-		float maxPower = (float)team1Power;
-		float minPower = (float)team2Power;
+		float power1 = team1Power;
+		float power2 = team2Power;
 
-		float p1 = 0;
+		float winnerPowerShare = 0;
 		float percentPainted = GetTeamPercent(mpData.localTeam);
 
 		int team = (int)PhotonNetwork.player.customProperties[PlayerProperties.Team];
@@ -1018,9 +1018,9 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		int trophyMaxCount = 200;
 		if(percentR > 50){
 
-			p1 = team == 1 ? maxPower / (maxPower + minPower) : (float)minPower / (maxPower + minPower);
+			winnerPowerShare = team == 1 ? power1 / (power1 + power2) : power2 / (power1 + power2);
 			
-			trophyCount = (int)((float)trophyMaxCount * (1 - p1));
+			trophyCount = (int)(trophyMaxCount * (1 - winnerPowerShare));
 			trophyCount = trophyCount == 0 ? 1 : trophyCount;
 			MultiplayerData.Instance.localTrophys = trophyCount;
 			MultiplayerData.Instance.enemyTrophys = -(int)Mathf.Floor(trophyCount / 2f);
@@ -1032,9 +1032,9 @@ public class MultiplayerController : Singleton<MultiplayerController>, IGameCont
 		}
 		else if(percentR < 50){
 
-			p1 = team != 1 ? maxPower / (maxPower + minPower) : (float)minPower / (maxPower + minPower);
+			winnerPowerShare = team != 1 ? power1 / (power1 + power2) : power2 / (power1 + power2);
 			
-			trophyCount = (int)((float)trophyMaxCount * (1 - p1));
+			trophyCount = (int)(trophyMaxCount * (1 - winnerPowerShare));
 			trophyCount = trophyCount == 0 ? 1 : trophyCount;
 			int trophyCountLoser = (int)Mathf.Floor(trophyCount / 2f);
 			if(MultiplayerData.Instance.teammateQuit)

@@ -32,7 +32,7 @@ public class MultiplayerRouteController : RouteController {
 				int reqID = (int)data["reqID"];
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
-				Singleton<MultiplayerController>.Instance.ReqisterRequestID(reqID);
+				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
 				SpawnTrafic((int)data["i"], (int)data["i2"], (bool)data["n"],(bool)data["f"]);
 				break;
 		}

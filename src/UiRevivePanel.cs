@@ -189,7 +189,7 @@ public class UiRevivePanel : MonoBehaviour {
 			int reqID1 = (int)reqData["reqID"];
 			if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered (reqID1))
 				return;
-			Singleton<MultiplayerController>.Instance.ReqisterRequestID (reqID1);
+			Singleton<MultiplayerController>.Instance.RegisterRequestID (reqID1);
 
 			int pid1 = (int)reqData["pid"];
 			int team1 = (int)reqData["team"];
@@ -205,7 +205,7 @@ public class UiRevivePanel : MonoBehaviour {
 			int reqID2 = (int)reqData["reqID"];
 			if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered (reqID2))
 				return;
-			Singleton<MultiplayerController>.Instance.ReqisterRequestID (reqID2);
+			Singleton<MultiplayerController>.Instance.RegisterRequestID (reqID2);
 
 			int pid2 = (int)reqData["pid"];
 			int team2 = (int)reqData["team"];
@@ -218,7 +218,7 @@ public class UiRevivePanel : MonoBehaviour {
 			int reqID3 = (int)reqData["reqID"];
 			if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered (reqID3))
 				return;
-			Singleton<MultiplayerController>.Instance.ReqisterRequestID (reqID3);
+			Singleton<MultiplayerController>.Instance.RegisterRequestID (reqID3);
 
 			int pid3 = (int)reqData["pid"];
 			int team3 = (int)reqData["team"];
