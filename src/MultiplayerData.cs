@@ -97,7 +97,7 @@ public class MultiplayerData : Singleton<MultiplayerData> {
 		players = new PlayerInfo[4];
 	}
 	private int lastSettingIdCommon;
-	private int lastSettingIsSpecial;
+	private int lastSettingIdSpecial;
 	private bool needNewMpSettings;
 	void Update(){
 		// Runs once per object lifetime, after login and both settings loads, because initiated is
@@ -107,7 +107,7 @@ public class MultiplayerData : Singleton<MultiplayerData> {
 
 			// These stored ids let IE_CheckNewEvent notice when settings for a new round arrive.
 			lastSettingIdCommon = commonSettings.id;
-			lastSettingIsSpecial = specialSettings.id;
+			lastSettingIdSpecial = specialSettings.id;
 
 			WebAccount.Operations.GetInstance ().GetOnlinePlayerCount (new System.Action<WebAccount.Operations.OperationError, int> ((error, count) => {
 				onlinePlayerCount = count;
@@ -176,10 +176,10 @@ public class MultiplayerData : Singleton<MultiplayerData> {
 				// check new event
 				if(needNewMpSettings==true)
 				{
-					if(commonSettings.id!=lastSettingIdCommon || specialSettings.id!=lastSettingIsSpecial)
+					if(commonSettings.id!=lastSettingIdCommon || specialSettings.id!=lastSettingIdSpecial)
 					{
 						lastSettingIdCommon = commonSettings.id;
-						lastSettingIsSpecial = specialSettings.id;
+						lastSettingIdSpecial = specialSettings.id;
 						needNewMpSettings=false;
 
 						// exit out of mp menu to main menu

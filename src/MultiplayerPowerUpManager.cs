@@ -177,7 +177,7 @@ public class MultiplayerPowerUpManager : Singleton<MultiplayerPowerUpManager>
 					break;
 				}
 
-				BuyPowerUpLocaly(puType2, team2);
+				BuyPowerUpLocally(puType2, team2);
 				CacheBuyPowerUp(puType2, team2);
 				UnlockBuyZone();
 				break;
@@ -258,11 +258,11 @@ public class MultiplayerPowerUpManager : Singleton<MultiplayerPowerUpManager>
 		else
 		{
 			boughtPowerUpsForTeam[team - 1].Add(puType);
-			SendResponseSucessfull(puType, team, senderID);
+			SendResponseSuccessful(puType, team, senderID);
 		}
 	}
 	
-	private void SendResponseSucessfull(PowerUpType puType, int team, int senderID)
+	private void SendResponseSuccessful(PowerUpType puType, int team, int senderID)
 	{
 		Hashtable ht = new Hashtable();
 		ht.Add("puType", puType);
@@ -283,7 +283,7 @@ public class MultiplayerPowerUpManager : Singleton<MultiplayerPowerUpManager>
 		PhotonNetwork.RaiseEvent((byte)SplashCars.EventCode.ResponseBuyPowerupFailed, null, true, raiseEventOptions);
 	}
 
-	private void BuyPowerUpLocaly(PowerUpType puType, int team)
+	private void BuyPowerUpLocally(PowerUpType puType, int team)
 	{
 		if ((int)Singleton<GameSettings>.Instance.data.coins < GetPowerUpPrice())
 			return;
@@ -297,11 +297,11 @@ public class MultiplayerPowerUpManager : Singleton<MultiplayerPowerUpManager>
 
 	private void CacheBuyPowerUp(PowerUpType puType, int team)
 	{
-		RaiseEventOptions event1Options = new RaiseEventOptions { CachingOption = EventCaching.AddToRoomCache };
+		RaiseEventOptions cacheOptions = new RaiseEventOptions { CachingOption = EventCaching.AddToRoomCache };
 		Hashtable cacheTable = new Hashtable();
 		cacheTable.Add("pu", puType);
 		cacheTable.Add("team", team);
-		PhotonNetwork.RaiseEvent((byte)SplashCars.EventCode.CacheBuyPowerUp, cacheTable, true, event1Options);
+		PhotonNetwork.RaiseEvent((byte)SplashCars.EventCode.CacheBuyPowerUp, cacheTable, true, cacheOptions);
 	}
 
 	public void RequestRemoveBoughtPuOfDisconnectedPlayer(int senderID, int team)

@@ -33,7 +33,7 @@ public class MultiplayerRouteController : RouteController {
 				if (Singleton<MultiplayerController>.Instance.IsRequestIDRegistered(reqID))
 					return;
 				Singleton<MultiplayerController>.Instance.RegisterRequestID(reqID);
-				SpawnTrafic((int)data["i"], (int)data["i2"], (bool)data["n"],(bool)data["f"]);
+				SpawnTraffic((int)data["i"], (int)data["i2"], (bool)data["n"],(bool)data["f"]);
 				break;
 		}
 	}
@@ -91,7 +91,7 @@ public class MultiplayerRouteController : RouteController {
 		PhotonNetwork.RaiseEvent((byte)SplashCars.EventCode.RequestSpawnTraffic, eventHashtable, true, raiseEventOptions);
 	}
 
-	private void SpawnTrafic(int trafficIndex, int spawnIndex, bool isNeutral, bool particlesFriendly)
+	private void SpawnTraffic(int trafficIndex, int spawnIndex, bool isNeutral, bool particlesFriendly)
 	{
 		if (trafficIndex < 0 || trafficIndex >= spawnWaitingPool.Count)
 			return;

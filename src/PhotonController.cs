@@ -30,7 +30,7 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 	/// </summary>
 	public static float RandomRange(float minimum, float maximum)
 	{
-		return (float)(PhotonController.random.NextDouble() * (double)(maximum - minimum) + (double)minimum);
+		return (float)(PhotonController.random.NextDouble() * (maximum - minimum) + minimum);
 	}
 
 	public static int RandomRange(int minimum, int maximum)
@@ -90,15 +90,15 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 			roomOptions.isVisible = true;
 			roomOptions.maxPlayers = 4;
 			roomOptions.cleanupCacheOnLeave = true;
-			ExitGames.Client.Photon.Hashtable hashtable = new ExitGames.Client.Photon.Hashtable();
+			ExitGames.Client.Photon.Hashtable roomProperties = new ExitGames.Client.Photon.Hashtable();
 			// Level and team/power values are fixed by the room creator, so every joiner reads the
 			// same settings.
-			hashtable.Add("lvl", MPLevelSelection.Instance.GetRandomMultiplayerLevelIndex());
-			hashtable.Add("team1Group", 0);
-			hashtable.Add("team2Group", 0);
-			hashtable.Add("power1", 1);
-			hashtable.Add("power2", 1);
-			roomOptions.customRoomProperties = hashtable;
+			roomProperties.Add("lvl", MPLevelSelection.Instance.GetRandomMultiplayerLevelIndex());
+			roomProperties.Add("team1Group", 0);
+			roomProperties.Add("team2Group", 0);
+			roomProperties.Add("power1", 1);
+			roomProperties.Add("power2", 1);
+			roomOptions.customRoomProperties = roomProperties;
 			// A GUID name keeps room names from colliding.
 			PhotonNetwork.CreateRoom(Guid.NewGuid().ToString(), roomOptions, TypedLobby.Default);
 		}
@@ -213,13 +213,13 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 			}
 			if (PhotonNetwork.isMasterClient)
 			{
-				ExitGames.Client.Photon.Hashtable hashtable = new ExitGames.Client.Photon.Hashtable();
-				hashtable.Add("sID", otherPlayer.ID);
+				ExitGames.Client.Photon.Hashtable seatFilter = new ExitGames.Client.Photon.Hashtable();
+				seatFilter.Add("sID", otherPlayer.ID);
 				RaiseEventOptions raiseEventOptions = new RaiseEventOptions();
 				// With RemoveFromRoomCache, this clears cached code-18 events matching this
 				// content, so later joiners stop receiving them.
 				raiseEventOptions.CachingOption = (EventCaching.RemoveFromRoomCache);
-				PhotonNetwork.RaiseEvent(18, hashtable, true, raiseEventOptions);
+				PhotonNetwork.RaiseEvent(18, seatFilter, true, raiseEventOptions);
 				// A leaving player who never set a Team property has bought nothing for a team.
 				if (!LobbyController.IsNull && !MultiplayerPowerUpManager.IsNull && otherPlayer.customProperties[PlayerProperties.Team] != null)
 				{
@@ -231,10 +231,10 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 		{
 			// Sent by every remaining client that has a MultiplayerController, not only the
 			// master. Team or lobbyID may be null if never set.
-			ExitGames.Client.Photon.Hashtable hashtable2 = new ExitGames.Client.Photon.Hashtable();
-			hashtable2.Add("team", otherPlayer.customProperties[PlayerProperties.Team]);
-			hashtable2.Add("lobbyID", otherPlayer.customProperties[PlayerProperties.LobbyID]);
-			PhotonNetwork.RaiseEvent(25, hashtable2, true, new RaiseEventOptions());
+			ExitGames.Client.Photon.Hashtable disconnectData = new ExitGames.Client.Photon.Hashtable();
+			disconnectData.Add("team", otherPlayer.customProperties[PlayerProperties.Team]);
+			disconnectData.Add("lobbyID", otherPlayer.customProperties[PlayerProperties.LobbyID]);
+			PhotonNetwork.RaiseEvent((byte)SplashCars.EventCode.PlayerDisconnected, disconnectData, true, new RaiseEventOptions());
 		}
 	}
 
@@ -261,10 +261,10 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 	public void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps)
 	{
 		PhotonPlayer photonPlayer = playerAndUpdatedProps[0] as PhotonPlayer;
-		ExitGames.Client.Photon.Hashtable hashtable = playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable;
+		ExitGames.Client.Photon.Hashtable changedProps = playerAndUpdatedProps[1] as ExitGames.Client.Photon.Hashtable;
 		// The table holds only the changed keys, so graphics refresh only when team or car
 		// changed.
-		if (!LobbyController.IsNull && (hashtable.ContainsKey(PlayerProperties.Team) || hashtable.ContainsKey(PlayerProperties.Car)))
+		if (!LobbyController.IsNull && (changedProps.ContainsKey(PlayerProperties.Team) || changedProps.ContainsKey(PlayerProperties.Car)))
 		{
 			LobbyController.Instance.UpdateLobbyPlayerGraphics();
 		}
@@ -322,10 +322,10 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 		ExitGames.Client.Photon.Hashtable customProperties = player.customProperties;
 		// Keys are copied first because writing into the table while enumerating its Keys would
 		// invalidate the enumerator.
-		List<object> list = new List<object>(customProperties.Keys);
-		foreach (object current in list)
+		List<object> keys = new List<object>(customProperties.Keys);
+		foreach (object key in keys)
 		{
-			customProperties[current] = null;
+			customProperties[key] = null;
 		}
 		// A property set to null is deleted, so this clears every key the player had.
 		player.SetCustomProperties(customProperties, null, false);
