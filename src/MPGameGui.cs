@@ -72,7 +72,7 @@ public class MPGameGui : Singleton<MPGameGui>, IGameGui
     private float badInternetTimeout = 0;
     private float lastPercent;
 
-    private PermanentTexture pt;
+    private PermanentTexture permanentTexture;
 
     #endregion Variables
 
@@ -80,8 +80,8 @@ public class MPGameGui : Singleton<MPGameGui>, IGameGui
     {
         // Holds the latest map snapshot. Its 1024x1024 size must match the region RenderSnapshot
         // reads.
-        pt = new GameObject("PermanentTexture").AddComponent<PermanentTexture>();
-        pt.texture = new Texture2D(1024, 1024, TextureFormat.RGB24, false);
+        permanentTexture = new GameObject("PermanentTexture").AddComponent<PermanentTexture>();
+        permanentTexture.texture = new Texture2D(1024, 1024, TextureFormat.RGB24, false);
 
         // Set only once Start has run, so the HUD's serialized references are ready when this flag
         // is seen as true.
@@ -205,8 +205,8 @@ public class MPGameGui : Singleton<MPGameGui>, IGameGui
         // afterwards.
         RenderTexture old = RenderTexture.active;
         RenderTexture.active = snapRenderTexture;
-        pt.texture.ReadPixels(new Rect(0, 0, 1024, 1024), 0, 0);
-        pt.texture.Apply();
+        permanentTexture.texture.ReadPixels(new Rect(0, 0, 1024, 1024), 0, 0);
+        permanentTexture.texture.Apply();
         RenderTexture.active = old;
     }
     #endregion
@@ -244,13 +244,13 @@ public class MPGameGui : Singleton<MPGameGui>, IGameGui
     /// <summary>
     /// Name tags are pooled. A tag with no parent is free. Returns null when every tag is in use.
     /// </summary>
-    public GameObject SetNickname(Transform t, string name, float height)
+    public GameObject SetNickname(Transform parent, string name, float height)
     {
         for (int i = 0; i < nicknamesGO.Length; i++)
         {
             if (nicknamesGO[i].transform.parent == null)
             {
-                nicknamesGO[i].transform.parent = t;
+                nicknamesGO[i].transform.parent = parent;
                 // Tag height is 1.8 + height, so height 1 puts it at 2.8.
                 nicknamesGO[i].transform.localPosition = new Vector3(0, 2.8f + height - 1f, 0);
                 Text[] texts = nicknamesGO[i].GetComponentsInChildren<Text>();

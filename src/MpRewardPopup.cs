@@ -233,30 +233,30 @@ public class MpRewardPopup : PopupTemplate
 
     void InitAsCoins(int value)
     {
-        var carReward = transform.FindChild("Background/Content/RewardCoins");
-        carReward.gameObject.SetActive(true);
+        var coinsReward = transform.FindChild("Background/Content/RewardCoins");
+        coinsReward.gameObject.SetActive(true);
 
-        carReward.FindChild("RewardValue").GetComponent<Text>().text = " " + Functions.GetCurrencyFormat(value);
+        coinsReward.FindChild("RewardValue").GetComponent<Text>().text = " " + Functions.GetCurrencyFormat(value);
 
         // set from target
         if (UiLoader.Instance.sceneLoaded == SceneType.Menu && UiManagerMenu.Instance.CurrentScreen == UiManagerMenu.Screens.MainMenu)
         {
             // The coin fountain then starts at this reward's icon inside the popup.
-            UiManagerMenu.Instance.uiMainBar.particleEmitterCoins.from = carReward.FindChild("Icon");
+            UiManagerMenu.Instance.uiMainBar.particleEmitterCoins.from = coinsReward.FindChild("Icon");
         }
     }
 
     void InitAsBlueprints(int value)
     {
-        var carReward = transform.FindChild("Background/Content/RewardBlueprints");
-        carReward.gameObject.SetActive(true);
+        var blueprintsReward = transform.FindChild("Background/Content/RewardBlueprints");
+        blueprintsReward.gameObject.SetActive(true);
 
-        carReward.FindChild("RewardValue").GetComponent<Text>().text = " " + Functions.GetCurrencyFormat(value);
+        blueprintsReward.FindChild("RewardValue").GetComponent<Text>().text = " " + Functions.GetCurrencyFormat(value);
 
         // set from target
         if (UiLoader.Instance.sceneLoaded == SceneType.Menu && UiManagerMenu.Instance.CurrentScreen == UiManagerMenu.Screens.MainMenu)
         {
-            UiManagerMenu.Instance.uiMainBar.particleEmitterBlueprints.from = carReward.FindChild("Icon");
+            UiManagerMenu.Instance.uiMainBar.particleEmitterBlueprints.from = blueprintsReward.FindChild("Icon");
         }
     }
 

@@ -47,7 +47,7 @@ public class UiScreenMpAfter : UiScreen
     }
     #region - Private Variables -
     private bool coinRewardingAnimationFinished = false;
-    private bool blueprintRewardingAnimationFinisher = false;
+    private bool blueprintRewardingAnimationFinished = false;
     private bool hidingAfter1Buttons = false;
     private float hidingAfter1ButtonsDelay = 0f;
     private bool doubleRewardAnimAfter1 = false;
@@ -83,7 +83,7 @@ public class UiScreenMpAfter : UiScreen
         // activation.
         this.hidingAfter1Buttons = false;
         this.coinRewardingAnimationFinished = false;
-        this.blueprintRewardingAnimationFinisher = false;
+        this.blueprintRewardingAnimationFinished = false;
         this.after1ButtonsCanvas.alpha = 1f;
         buttonsFader.Hide(true);
 
@@ -625,7 +625,7 @@ public class UiScreenMpAfter : UiScreen
 
             // Each counter ends only when its own count and the other one's flag are both done.
             // Only the coin side stops the looping sound.
-            if (isAnimationFinished && blueprintRewardingAnimationFinisher)
+            if (isAnimationFinished && blueprintRewardingAnimationFinished)
             {
                 Singleton<MusicManager>.Instance.StopSound();
                 yield return new WaitForSeconds(1f);
@@ -661,7 +661,7 @@ public class UiScreenMpAfter : UiScreen
                     if (animatedValue >= highestValue)
                     {
                         isAnimationFinished = true;
-                        blueprintRewardingAnimationFinisher = true;
+                        blueprintRewardingAnimationFinished = true;
                     }
                     else
                     {
@@ -683,7 +683,7 @@ public class UiScreenMpAfter : UiScreen
                 else
                 {
                     isAnimationFinished = true;
-                    blueprintRewardingAnimationFinisher = true;
+                    blueprintRewardingAnimationFinished = true;
                 }
             }
             

@@ -219,20 +219,20 @@ public class UiScreenMpLeaderboard : UiScreen
                 timer.gameObject.SetActive(true);
                 leaderboardController.LoadLeaderboardCommon();
                 tierRewardController.LoadCommon(freshData);
-                Operations.GetInstance().GetPlayerCountLeaderboardCommon((arg1, arg2) =>
+                Operations.GetInstance().GetPlayerCountLeaderboardCommon((error, count) =>
                 {
                     // A count that comes after another league was chosen is not shown.
                     if (selectedLeaderboard != type)
                     {
                         return;
                     }
-                    if (arg1 != null)
+                    if (error != null)
                     {
                         leaderboardPeopleCount.text = "N/A";
                     }
                     else
                     {
-                        leaderboardPeopleCount.text = Functions.GetNumberFormat(arg2);
+                        leaderboardPeopleCount.text = Functions.GetNumberFormat(count);
                     }
                 });
                 leaderboardName.text = I2.Loc.ScriptLocalization.Get("COMMON LEAGUE");
@@ -245,19 +245,19 @@ public class UiScreenMpLeaderboard : UiScreen
                 timer.gameObject.SetActive(true);
                 leaderboardController.LoadLeaderboardSpecial();
                 tierRewardController.LoadSpecial(freshData);
-                Operations.GetInstance().GetPlayerCountLeaderboardSpecial((arg1, arg2) =>
+                Operations.GetInstance().GetPlayerCountLeaderboardSpecial((error, count) =>
                 {
                     if (selectedLeaderboard != type)
                     {
                         return;
                     }
-                    if (arg1 != null)
+                    if (error != null)
                     {
                         leaderboardPeopleCount.text = "N/A";
                     }
                     else
                     {
-                        leaderboardPeopleCount.text = Functions.GetNumberFormat(arg2);
+                        leaderboardPeopleCount.text = Functions.GetNumberFormat(count);
                     }
                 });
 
@@ -269,19 +269,19 @@ public class UiScreenMpLeaderboard : UiScreen
                 timer.gameObject.SetActive(false);
                 leaderboardController.LoadLeaderboardLegendary();
                 tierRewardController.LoadLegendary();
-                Operations.GetInstance().GetPlayerCountLeaderboardLegendary((arg1, arg2) =>
+                Operations.GetInstance().GetPlayerCountLeaderboardLegendary((error, count) =>
                 {
                     if (selectedLeaderboard != type)
                     {
                         return;
                     }
-                    if (arg1 != null)
+                    if (error != null)
                     {
                         leaderboardPeopleCount.text = "N/A";
                     }
                     else
                     {
-                        leaderboardPeopleCount.text = Functions.GetNumberFormat(arg2);
+                        leaderboardPeopleCount.text = Functions.GetNumberFormat(count);
                     }
                 });
 
