@@ -54,7 +54,7 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
         for (int i = 0; i < levels.Count; i++)
         {
             // Every level gets the same bonus, taken from cache slot 4 and truncated to an int.
-            levels[i].bonusPercent = (int)cachedAchievements[4].value;
+            levels[i].bonusPercent = (int)cachedAchievements[(int)AchievementType.paintRequirements].value;
         }
     }
 
@@ -162,12 +162,12 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
         return null;
     }
 
-    public AchievementSettings GetPrevious(AchievementSettings a)
+    public AchievementSettings GetPrevious(AchievementSettings achievement)
     {
-        if (a.achiID - 1 >= 0)
+        if (achievement.achiID - 1 >= 0)
         {
             // Relies on achiID matching the list position.
-            return achievementSettings[a.achiID - 1];
+            return achievementSettings[achievement.achiID - 1];
         }
 
         return null;
@@ -198,7 +198,7 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
             List<LevelSettings> levels = Singleton<GameSettings>.Instance.LevelPreferences.levelSettings;
             for (int i = 0; i < levels.Count; i++)
             {
-                levels[i].bonusPercent = (int)cachedAchievements[4].value;
+                levels[i].bonusPercent = (int)cachedAchievements[(int)AchievementType.paintRequirements].value;
             }
         }
 

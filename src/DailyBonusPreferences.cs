@@ -66,7 +66,7 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
 
         // These are whole-day numbers, e.g. lastDayTaken 172800 gives day 2. If today is day 2 the
         // reward is taken, day 3 continues the streak, and anything else restarts it.
-        int resultInSec = lastDayTaken / DayInSec;
+        int lastTakenDay = lastDayTaken / DayInSec;
         // This matches the expression in GiveReward, so both day numbers come from the same clock
         // math.
         int currentDate = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds / DayInSec;
@@ -80,13 +80,13 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
             isAvailableToday = true;
             Singleton<GameSettings>.Instance.data.isLastDailyBonusNotified = false;
         }
-        else if (resultInSec == currentDate)
+        else if (lastTakenDay == currentDate)
         {
             isAvailableToday = false;
         }
-        else if ((resultInSec + 1) == currentDate)
+        else if ((lastTakenDay + 1) == currentDate)
         {
-            isAvailableToday = true; ;
+            isAvailableToday = true;
         }
         else
         {
@@ -202,10 +202,10 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
             dayRewardImage.rectTransform.localScale = Vector3.one;
             // The sprite is drawn at native size and then scaled down uniformly if it is wider
             // than 217, e.g. a width of 434 gives scale 0.5.
-            int WRITE_THIS_MAX_IMAGE_SIZE_HERE = 217;
-            if (dayRewardImage.rectTransform.rect.width > WRITE_THIS_MAX_IMAGE_SIZE_HERE)
+            int maxImageWidth = 217;
+            if (dayRewardImage.rectTransform.rect.width > maxImageWidth)
             {
-                float ratio = WRITE_THIS_MAX_IMAGE_SIZE_HERE / dayRewardImage.rectTransform.rect.width;
+                float ratio = maxImageWidth / dayRewardImage.rectTransform.rect.width;
                 dayRewardImage.rectTransform.localScale = new Vector3(ratio, ratio, 1);
             }
 
