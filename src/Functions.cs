@@ -46,7 +46,7 @@ public static class Functions
     /// <summary>
     /// The suffix after a rank: 1 "st", 2 "nd", 3 "rd", 11 to 13 and the rest "th".
     /// </summary>
-    public static string GetOrdinalIdicatorLocalizedString(int number)
+    public static string GetOrdinalIndicatorLocalizedString(int number)
     {
         int lastTwo = Math.Abs(number) % 100;
         if (lastTwo < 11 || lastTwo > 13)

@@ -361,8 +361,8 @@ public class GameSettings : Singleton<GameSettings>
 
         if (lessBlueprintIndex > -1)
         {
-            string metersToGo = (Singleton<GameSettings>.Instance.carPreferences.carSettings[lessBlueprintIndex].blueprintPrice - Singleton<GameSettings>.Instance.data.blueprints).ToString();
-            collectedMessages.Add("If you get " + metersToGo + " more blueprints, you'll unlock a new ride!");
+            string blueprintsToGo = (Singleton<GameSettings>.Instance.carPreferences.carSettings[lessBlueprintIndex].blueprintPrice - Singleton<GameSettings>.Instance.data.blueprints).ToString();
+            collectedMessages.Add("If you get " + blueprintsToGo + " more blueprints, you'll unlock a new ride!");
         }
 
         if (lessCoinsIndex > -1)
@@ -424,40 +424,37 @@ public class GameSettings : Singleton<GameSettings>
         }
 
         //Celkem hodin
-        int dayInSec = 86400;
-
-        int daysInMinutes = dailyBonusPreferences.lastDayTaken / dayInSec;
         System.DateTime dateTimeNow = System.DateTime.UtcNow;
 
         // Both values subtract the same epoch, so the difference is simply the time from now until
         // 10:00 of the next UTC day. At 22:30 UTC that is 11.5 h, or 690 minutes.
-        double nowInt = (dateTimeNow - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
+        double nowSeconds = (dateTimeNow - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
         double tomorrowSeconds = (dateTimeNow.Date.AddDays(1).AddHours(10) - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
-        int minutesTillTommorow = ((int)(tomorrowSeconds - nowInt)) / 60;
+        int minutesTillTomorrow = ((int)(tomorrowSeconds - nowSeconds)) / 60;
 
         //Baterky
         bool needEnergyNotification = Singleton<GameSettings>.Instance.data.battery == 0;
 
         string batteryNotificationMessage = "You got the power! Battery fully charged.";
-        System.TimeSpan timeTillRefilFirstEnergy = Singleton<GameSettings>.Instance.data.batteryRefillTime - System.DateTime.UtcNow;
+        System.TimeSpan timeTillRefillFirstEnergy = Singleton<GameSettings>.Instance.data.batteryRefillTime - System.DateTime.UtcNow;
         // Minutes until full: the running timer brings the first missing battery, 20 minutes each
         // bring the others, plus 1 to cover the truncated fraction. With max 8, battery 0 and
         // 7.5 min left this gives 140 + 7 + 1 = 148.
-        int minutesTillRefilEnergy = (((int)Singleton<GameSettings>.Instance.data.maxBattery - (int)Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME) + (int)timeTillRefilFirstEnergy.TotalMinutes + 1;
+        int minutesTillRefillEnergy = (((int)Singleton<GameSettings>.Instance.data.maxBattery - (int)Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME) + (int)timeTillRefillFirstEnergy.TotalMinutes + 1;
 
         // Ids start at 0 and grow by one per scheduled notification, so each notification in one
         // pass gets its own id.
         int notificationsCounter = 0;
         if (!string.IsNullOrEmpty(notificationMessage))
         {
-            Notifications.ScheduleLocalNotificationAndroid(notificationsCounter++, minutesTillTommorow, "Splash Cars", notificationMessage, new Color32(1, 1, 1, 1), true, true, true);
+            Notifications.ScheduleLocalNotificationAndroid(notificationsCounter++, minutesTillTomorrow, "Splash Cars", notificationMessage, new Color32(1, 1, 1, 1), true, true, true);
         }
 
         if (Singleton<GameSettings>.Instance.UnlimitedBatteries == false)
         {
             if (needEnergyNotification)
             {
-                Notifications.ScheduleLocalNotificationAndroid(notificationsCounter++, minutesTillRefilEnergy, "Splash Cars", batteryNotificationMessage, new Color32(1, 1, 1, 1), true, true, true);
+                Notifications.ScheduleLocalNotificationAndroid(notificationsCounter++, minutesTillRefillEnergy, "Splash Cars", batteryNotificationMessage, new Color32(1, 1, 1, 1), true, true, true);
             }
         }
 
@@ -677,11 +674,11 @@ public class GameSettings : Singleton<GameSettings>
 
     public void LoadAll()
     {
-        string tString = GetStringValue("savedata", true);
+        string savedData = GetStringValue("savedata", true);
 
         // "-1" is the default of GetStringValue, returned only when no save exists. This branch
         // builds a first-start save.
-        if (tString.Equals("-1"))
+        if (savedData.Equals("-1"))
         {
 
             data = new SaveData();
@@ -732,7 +729,7 @@ public class GameSettings : Singleton<GameSettings>
         }
         else
         {
-            data = Serializer.DeserializeObject<SaveData>(tString);
+            data = Serializer.DeserializeObject<SaveData>(savedData);
 
             levelPreferences.Load();
             carPreferences.Load();
@@ -920,7 +917,7 @@ public class GameSettings : Singleton<GameSettings>
     /// <summary>
     /// The refill time is set to now so that UseBattery restarts the countdown on the next use.
     /// </summary>
-    public void EnergyReffil()
+    public void EnergyRefill()
     {
         AddBattery(data.maxBattery);
         data.batteryRefillTime = System.DateTime.UtcNow;
@@ -1058,7 +1055,7 @@ public class GameSettings : Singleton<GameSettings>
                         IncreaseBatteryCapacity(1);
                         break;
                     case Rewards.EnergyRefill:
-                        EnergyReffil();
+                        EnergyRefill();
                         break;
                     case Rewards.FreeCar:
                         carPreferences.FreeCar(tSettings.carID);

@@ -118,7 +118,7 @@ public class MpRewardPopup : PopupTemplate
     {
         // These child paths must match the popup's hierarchy, or FindChild returns null.
         transform.FindChild("Background/Rank").GetComponent<Text>().text = rank.ToString();
-        transform.FindChild("Background/Rank/OrdinalIndicator").GetComponent<Text>().text = Functions.GetOrdinalIdicatorLocalizedString(rank);
+        transform.FindChild("Background/Rank/OrdinalIndicator").GetComponent<Text>().text = Functions.GetOrdinalIndicatorLocalizedString(rank);
     }
 
     /// <summary>
