@@ -60,12 +60,12 @@ public class CarPreferences : MonoBehaviour
         get
         {
             // Kept in the save data as SecuredInt and converted on each access.
-            return (int)Singleton<GameSettings>.Instance.data.selectedCarIndex;
+            return Singleton<GameSettings>.Instance.data.selectedCarIndex;
         }
 
         set
         {
-            Singleton<GameSettings>.Instance.data.selectedCarIndex = (SecuredInt)value;
+            Singleton<GameSettings>.Instance.data.selectedCarIndex = value;
         }
     }
 
@@ -323,10 +323,10 @@ public class CarPreferences : MonoBehaviour
             lastState = carSettings[carIndex].state;
         }
 
-        CheckEnoughtCoins();
+        CheckEnoughCoins();
     }
 
-    void CheckEnoughtCoins()
+    void CheckEnoughCoins()
     {
         GameSettings gameSettings = Singleton<GameSettings>.Instance;
 
@@ -357,8 +357,6 @@ public class CarPreferences : MonoBehaviour
     public int FreeBetterCar()
     {
         int carIndex = -1;
-
-        bool assigned = false;
 
         CheckAndSetStates();
 
@@ -463,7 +461,7 @@ public class CarPreferences : MonoBehaviour
         carSettings[carID].state = CarState.bought;
         Singleton<GameSettings>.Instance.ResetTryOldLevelsNotification();
         Singleton<GameSettings>.Instance.data.boughtNewCar = true;
-        Singleton<GameSettings>.Instance.data.selectedCarIndex = (SecuredInt)carID;
+        Singleton<GameSettings>.Instance.data.selectedCarIndex = carID;
 
         CheckAndSetStates();
     }

@@ -29,7 +29,7 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
     {
         get
         {
-            return (int)Singleton<GameSettings>.Instance.data.dailyTask.currentMeters;
+            return Singleton<GameSettings>.Instance.data.dailyTask.currentMeters;
         }
         set
         {

@@ -214,9 +214,9 @@ public class GameSettings : Singleton<GameSettings>
         }
         else
         {
-            levelName = levelPreferences.levelSettings[(int)levelPreferences.selectedLevelIndex].resourceName;
+            levelName = levelPreferences.levelSettings[levelPreferences.selectedLevelIndex].resourceName;
             // A play is counted as soon as loading starts.
-            levelPreferences.levelSettings[(int)levelPreferences.selectedLevelIndex].playedCount++;
+            levelPreferences.levelSettings[levelPreferences.selectedLevelIndex].playedCount++;
         }
 
         // Waits for the single-scene load to finish first. A non-additive load unloads every open

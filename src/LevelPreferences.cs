@@ -19,12 +19,12 @@ public class LevelPreferences : MonoBehaviour
         get
         {
             // Kept in the save data as SecuredInt.
-            return (int)Singleton<GameSettings>.Instance.data.selectedLevelIndex;
+            return Singleton<GameSettings>.Instance.data.selectedLevelIndex;
         }
 
         set
         {
-            Singleton<GameSettings>.Instance.data.selectedLevelIndex = (SecuredInt)value;
+            Singleton<GameSettings>.Instance.data.selectedLevelIndex = value;
         }
     }
 
