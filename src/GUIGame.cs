@@ -92,7 +92,7 @@ public class GUIGame : MonoBehaviour, IGameGui
     private bool skipRewardingAnimation;
 
 	private bool coinRewardingAnimationFinished;
-    private bool blueprintRewardingAnimationFinisher;
+    private bool blueprintRewardingAnimationFinished;
 
     [Header("Car")]
     public GameObject carObject;
@@ -373,11 +373,11 @@ public class GUIGame : MonoBehaviour, IGameGui
     {
         // Random.Range with ints excludes the upper bound, so every entry can be picked; an empty
         // array makes the read throw.
-        int value = Random.Range(0, funnySprites.Length);
-        FunnySpritesData temp = funnySprites[value];
+        int index = Random.Range(0, funnySprites.Length);
+        FunnySpritesData funnySprite = funnySprites[index];
 
-        temp.image.enabled = true;
-        temp.rectTransform.anchoredPosition = new Vector2(pos.x, pos.y);
+        funnySprite.image.enabled = true;
+        funnySprite.rectTransform.anchoredPosition = new Vector2(pos.x, pos.y);
     }
 
     void DisableFunnySprite()
@@ -459,16 +459,16 @@ public class GUIGame : MonoBehaviour, IGameGui
 		// One marker per reward of the current level, so paintLinesRectTransform needs at least as
 		// many entries as there are rewards. Example: a bar width of 400 and unlockPercent 50 put
 		// a marker at x = 200.
-		LevelSettings temp = Singleton<GameSettings>.Instance.LevelPreferences.CurrentLevel;
-		for (int i = 0; i < temp.rewards.Length; i++)
+		LevelSettings level = Singleton<GameSettings>.Instance.LevelPreferences.CurrentLevel;
+		for (int i = 0; i < level.rewards.Length; i++)
 		{
-			if (temp.rewards[i].isRewarded)
+			if (level.rewards[i].isRewarded)
 			{
 				paintLinesRectTransform[i].gameObject.SetActive(false);
 			}
 			else
 			{
-				paintLinesRectTransform[i].anchoredPosition = new Vector2(paintProgressBar.rectTransform.rect.width*(temp.rewards[i].unlockPercent/100f), paintLinesRectTransform[i].anchoredPosition.y);
+				paintLinesRectTransform[i].anchoredPosition = new Vector2(paintProgressBar.rectTransform.rect.width*(level.rewards[i].unlockPercent/100f), paintLinesRectTransform[i].anchoredPosition.y);
 			}
 		}
 	}
@@ -1187,7 +1187,7 @@ public class GUIGame : MonoBehaviour, IGameGui
             // && binds tighter than ||, so a skip ends the loop at once. Otherwise it ends only
             // after both this count and the blueprint count are done. The coin loop sound is
             // stopped here and not in the blueprint coroutine.
-            if (isAnimationFinished && blueprintRewardingAnimationFinisher || skipRewardingAnimation)
+            if (isAnimationFinished && blueprintRewardingAnimationFinished || skipRewardingAnimation)
             {
                 Singleton<MusicManager>.Instance.StopSound();
                 yield return new WaitForSeconds(0.6f);
@@ -1231,7 +1231,7 @@ public class GUIGame : MonoBehaviour, IGameGui
                     if (animatedValue >= highestValue)
                     {
                         isAnimationFinished = true;
-                        blueprintRewardingAnimationFinisher = true;
+                        blueprintRewardingAnimationFinished = true;
                     }
                     else
                     {
@@ -1253,7 +1253,7 @@ public class GUIGame : MonoBehaviour, IGameGui
                 else
                 {
                     isAnimationFinished = true;
-                    blueprintRewardingAnimationFinisher = true;
+                    blueprintRewardingAnimationFinished = true;
                 }
             }
 

@@ -188,7 +188,7 @@ public class UiRewards : MonoBehaviour {
 	/// </summary>
 	public bool SetDefaultStates(int levelIndex)
 	{
-		bool allCompleted = false;
+		bool anyLeftToAnimate = false;
 		LevelSettings levelSettings = GameSettings.Instance.LevelPreferences.levelSettings[levelIndex];
 		for (int i = 0; i < levelSettings.rewards.Length; i++) {
 			// if goal achievied already			
@@ -197,7 +197,7 @@ public class UiRewards : MonoBehaviour {
 				if (!levelSettings.rewards[i].rewardingAnimation) {
 					// only in Game or Afterscreen
 					if (type == Type.Game || type == Type.Afterscreen) {
-						allCompleted = true;
+						anyLeftToAnimate = true;
 						continue;
 					}
 				}
@@ -215,7 +215,7 @@ public class UiRewards : MonoBehaviour {
 			}
 
 		}
-		return allCompleted;
+		return anyLeftToAnimate;
 	}
 
 	public Coroutine PlayAfterscreenAnimation(bool anim = true) {
@@ -269,23 +269,23 @@ public class UiRewards : MonoBehaviour {
 				// don't go further in function
 			} else {
 				// calculate coefficient by witch we multiply width by
-				float barPercentLenght = 0f;
-				// how much barPercentLenght we have to add to progressBarPercent
+				float barPercentLength = 0f;
+				// how much barPercentLength we have to add to progressBarPercent
 				float progressBarPercent = 0f;
 				// from start to first reward
 				if (currentVisualPercent >= level.rewards[0].GetUnlockPercent() 
 					&& currentVisualPercent <= level.rewards[1].GetUnlockPercent()) {
 					// between start and first
-					barPercentLenght = (100f/(level.rewards[1].GetUnlockPercent() - level.rewards[0].GetUnlockPercent()));
-					progressBarPercent = (currentVisualPercent - level.rewards[0].GetUnlockPercent() ) / 100f * barPercentLenght * .5f ;
+					barPercentLength = (100f/(level.rewards[1].GetUnlockPercent() - level.rewards[0].GetUnlockPercent()));
+					progressBarPercent = (currentVisualPercent - level.rewards[0].GetUnlockPercent() ) / 100f * barPercentLength * .5f ;
 				} else if (currentVisualPercent >= level.rewards[1].GetUnlockPercent() 
 						   && currentVisualPercent <= level.rewards[2].GetUnlockPercent()) {
 					// between first and second
-					barPercentLenght = (100f/(level.rewards[2].GetUnlockPercent() - level.rewards[1].GetUnlockPercent()));
+					barPercentLength = (100f/(level.rewards[2].GetUnlockPercent() - level.rewards[1].GetUnlockPercent()));
 					// The 0.5 offset starts this segment at the midpoint. With 60 and 90, a visual
 					// 75 gives (15 / 100) * 3.33 * 0.5 + 0.5 = 0.75. The clamp keeps the fill at
 					// or below 1.
-					progressBarPercent = (currentVisualPercent - level.rewards[1].GetUnlockPercent() ) / 100f * barPercentLenght * .5f + .5f;
+					progressBarPercent = (currentVisualPercent - level.rewards[1].GetUnlockPercent() ) / 100f * barPercentLength * .5f + .5f;
 					if (progressBarPercent > 1f) {
 						progressBarPercent = 1f;
 					}
