@@ -77,9 +77,9 @@ public class PowerUp : Collectable
 	private void SetupPowerUpVisuals(bool friendly = true)
 	{
 		// powerUpData is indexed by the enum value and needs an entry for every PowerUpType.
-		int num = (int)this.powerUpType;
-		this.spriteRenderer.sprite = this.powerUpData[num].powerUpSprite;
-		this.powerUpAura.renderer.sharedMaterial = this.powerUpData[num].powerUpAuraMaterial;
+		int index = (int)this.powerUpType;
+		this.spriteRenderer.sprite = this.powerUpData[index].powerUpSprite;
+		this.powerUpAura.renderer.sharedMaterial = this.powerUpData[index].powerUpAuraMaterial;
 		if (!friendly)
 		{
 			this.spriteRenderer.material = this.desaturatedSpriteMaterial;

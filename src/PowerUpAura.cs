@@ -50,12 +50,12 @@ public class PowerUpAura : MonoBehaviour
 		}
 		// actualTime sweeps 0 to 1, then snaps back. X/Y shrink from max to min while Z and alpha
 		// grow. At 0.25: X/Y are 3.1625, Z is 7.5 and alpha is 0.15.
-		float num = Mathf.Lerp(this.minScale, this.maxScale, 1f - this.actualTime);
+		float xy = Mathf.Lerp(this.minScale, this.maxScale, 1f - this.actualTime);
 		float z = Mathf.Lerp(this.minYScale, this.maxYScale, this.actualTime);
 		Color color = this.renderer.sharedMaterial.color;
 		color.a = Mathf.Lerp(this.minAlpha, this.maxAlpha, this.actualTime);
 		// This writes the shared material, so every aura using it pulses in step.
 		this.renderer.sharedMaterial.color = color;
-		this.myTransform.localScale = new Vector3(num, num, z);
+		this.myTransform.localScale = new Vector3(xy, xy, z);
 	}
 }

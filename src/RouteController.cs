@@ -146,17 +146,16 @@ public class RouteController : Singleton<RouteController>
             if (trafficLimbo[t].trafficID == trafficID)
             {
 
-                WaypointCarFollow trans = trafficLimbo[t];
-                return trans;
+                return trafficLimbo[t];
             }
         }
 
         // When no pooled car matches, a new one is created and parked in limbo, so the next lookup
         // finds it.
-        WaypointCarFollow tr = Instantiate(trafficPrefabs[trafficID], Vector3.one * 1000f, Quaternion.identity) as WaypointCarFollow;
-        tr.trafficID = trafficID;
-        PushToTrafficLimbo(tr);
-        return tr;
+        WaypointCarFollow car = Instantiate(trafficPrefabs[trafficID], Vector3.one * 1000f, Quaternion.identity) as WaypointCarFollow;
+        car.trafficID = trafficID;
+        PushToTrafficLimbo(car);
+        return car;
     }
 
 
@@ -190,11 +189,11 @@ public class RouteController : Singleton<RouteController>
             if (trafficLimbo[t].trafficID == trafficID)
             {
 
-                WaypointCarFollow trans = trafficLimbo[t];
+                WaypointCarFollow car = trafficLimbo[t];
                 // This takes the first car with a matching ID out of limbo and restarts it.
                 trafficLimbo.RemoveAt(t);
-                trans.StartUpdate();
-                return trans;
+                car.StartUpdate();
+                return car;
             }
         }
 

@@ -37,16 +37,16 @@ public class UiPowerUp : MonoBehaviour {
         if (isMultiplayer)
         {
             // For the opposing slot, team 1 maps to 2 and any other value maps to 1.
-            int localTeam = Singleton<MultiplayerData>.Instance.localTeam;
+            int team = Singleton<MultiplayerData>.Instance.localTeam;
             if (!isLocalTeam)
             {
                 if (Singleton<MultiplayerData>.Instance.localTeam == 1)
                 {
-                    localTeam = 2;
+                    team = 2;
                 }
                 else
                 {
-                    localTeam = 1;
+                    team = 1;
                 }
             }
 
@@ -56,7 +56,7 @@ public class UiPowerUp : MonoBehaviour {
             {
                 for (int i = 0; i < Singleton<PowerUpManager>.Instance.activePowerUps.Count; i++)
                 {
-                    if (Singleton<PowerUpManager>.Instance.activePowerUps[i].team == localTeam)
+                    if (Singleton<PowerUpManager>.Instance.activePowerUps[i].team == team)
                     {
                         teamCounter++;
                         // Zero-based: index 0 matches the team's first running power-up, index 1

@@ -120,7 +120,7 @@ public class WaypointCarFollow : SimpleCar
       if (nextWaypoint != null)
       {
         Vector3 nextTarget = nextWaypoint.GetPosition();
-        Vector3 posXZ = nextTarget - myTransform.position;
+        Vector3 toNextTarget = nextTarget - myTransform.position;
         Vector3 nextTargetLook = Vector3.zero;
         if (nextWaypoint.nextWaypoints != null && nextWaypoint.nextWaypoints.Count > 0)
         {
@@ -128,7 +128,7 @@ public class WaypointCarFollow : SimpleCar
         }
         // Slow down only when near a waypoint (under 2) whose next leg is also short (under 2),
         // which marks a tight turn. A rate of 5 per second eases the speed instead of snapping it.
-        if (nextTargetLook != Vector3.zero && posXZ.magnitude < 2f && nextTargetLook.magnitude < 2f)
+        if (nextTargetLook != Vector3.zero && toNextTarget.magnitude < 2f && nextTargetLook.magnitude < 2f)
         {
           actualCarSpeed = Mathf.Lerp(actualCarSpeed, slowCarSpeed, Time.deltaTime * 5f);
         }
@@ -269,16 +269,16 @@ public class WaypointCarFollow : SimpleCar
 
   public Vector3 GetVelocity ()
   {
-    Vector3 playerVelocity = Vector3.zero;
+    Vector3 avgVelocity = Vector3.zero;
     if (posHistory.Count > 1)
     {
       for (int i = 1; i < posHistory.Count; ++i)
       {
-        playerVelocity += posHistory[i] - posHistory[i - 1];
+        avgVelocity += posHistory[i] - posHistory[i - 1];
       }
-      playerVelocity /= (posHistory.Count - 1) * Time.deltaTime;
+      avgVelocity /= (posHistory.Count - 1) * Time.deltaTime;
     }
-    return playerVelocity;
+    return avgVelocity;
   }
 
   public void StopUpdate ()
