@@ -44,7 +44,7 @@ public class MaskCamera : Singleton<MaskCamera> {
 			grid[i] = new bool[gridSize];
 
 		// One cell's world width. Orthographic size 50 gives 100 / 2048, about 0.049 units.
-		cellSize = maskCamera.orthographicSize * 2.0f / (float)gridSize;
+		cellSize = maskCamera.orthographicSize * 2.0f / gridSize;
 		gridHalfSize = gridSize / 2;
 		gridSqrSize = gridSize * gridSize;
 		gridCenterPos = new Vector2 (gridHalfSize * cellSize, gridHalfSize * cellSize);
@@ -81,8 +81,8 @@ public class MaskCamera : Singleton<MaskCamera> {
 		// Size is the full brush extent. Half of it, rounded to whole cells, is spread each way,
 		// and the bounds are inclusive, so a zero size still sets one cell.
 		Vector2 _sizeInCells = new Vector2(
-			(float)(int)Mathf.Round(size.x*0.5f / cellSize), 
-			(float)(int)Mathf.Round(size.y*0.5f / cellSize)
+			(int)Mathf.Round(size.x*0.5f / cellSize), 
+			(int)Mathf.Round(size.y*0.5f / cellSize)
 		);
 
 		int minX = (int)Mathf.Round(_position.x - _sizeInCells.x);
@@ -104,7 +104,7 @@ public class MaskCamera : Singleton<MaskCamera> {
 		}
 
 		// Percent is over the whole grid. 1,048,576 active cells of 4,194,304 gives 25.
-		percentCompleted = ((float)cellsActiveCount/(float)gridSqrSize ) * 100.0f;
+		percentCompleted = ((float)cellsActiveCount/gridSqrSize ) * 100.0f;
 		if(GuiManager.instance != null) {
 			Singleton<GuiManager>.Instance.GameGui.UpdatePaint(percentCompleted);
 		}
@@ -150,7 +150,7 @@ public class MaskCamera : Singleton<MaskCamera> {
 				SetCellState(i, j, i<gridHalf ? teamIsLeft : !teamIsLeft);
 			}
 		}
-		percentCompleted = (float)cellsActiveCount / (float)gridSqrSize * 100.0f;
+		percentCompleted = (float)cellsActiveCount / gridSqrSize * 100.0f;
 
 		if(GuiManager.instance != null) {
 			Singleton<GuiManager>.Instance.GameGui.UpdatePaint(percentCompleted);

@@ -26,10 +26,10 @@ public class Ui3DCoinLabel : MonoBehaviour {
 				if(!anim.isPlaying){
 				// One unit above the pickup.
 				coinsContainer.objects[i].transform.position = transform.position + new Vector3(0, 1, 0);
-				coinsContainer.objects[i].transform.FindChild("Text1").GetComponent<UnityEngine.UI.Text>().text = "+" + (int)collectable.value;
+				coinsContainer.objects[i].transform.FindChild("Text1").GetComponent<UnityEngine.UI.Text>().text = "+" + collectable.value;
 				UnityEngine.UI.Text text = coinsContainer.objects[i].transform.FindChild("Text2").GetComponent<UnityEngine.UI.Text>();
                 text.color = textColor;
-				text.text = "+" + (int)collectable.value;
+				text.text = "+" + collectable.value;
 				coinsContainer.objects[i].SetActive(true);
 				anim.Play();
 				break;
