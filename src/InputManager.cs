@@ -8,8 +8,8 @@ public static class InputManager {
 	/// Latch state persists across frames. Each screen zone holds at most one finger, tracked by
 	/// fingerId, so only that finger's Ended releases it.
 	/// </summary>
-	static bool leftTouchLatched=false;
 	static bool rightTouchLatched=false;
+	static bool leftTouchLatched=false;
 	static float controllerLS=0;
 	static float controllerRS=0;
 	static int controllerLT=0;
@@ -21,8 +21,8 @@ public static class InputManager {
 	/// both zones are held, the newest one steers.
 	/// </summary>
 	static int touchOrder=-1;
-	static int leftTouchID=-1;
 	static int rightTouchID=-1;
+	static int leftTouchID=-1;
 
 	/// <summary>
 	/// Editors the controller.
@@ -98,12 +98,12 @@ public static class InputManager {
 			for(int i =0; i<Input.touchCount; i++){
 				Touch touch = Input.GetTouch(i);
 				if(touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Stationary || touch.phase == TouchPhase.Moved){
-					// The left 40% of the width, below the top 20% strip, latches rightTouch and
+					// The left 40% of the width, below the top 20% strip, latches leftTouch and
 					// steers -1. The middle 20% of the width is ignored.
 					if(touch.position.x<Screen.width*0.4f && touch.position.y < Screen.height*0.8f){
-						if(!rightTouchLatched){
-							rightTouchLatched=true;
-							rightTouchID=touch.fingerId;
+						if(!leftTouchLatched){
+							leftTouchLatched=true;
+							leftTouchID=touch.fingerId;
 							// Order changes only for a finger that begins in the zone, not for one
 							// already down that slides in.
 							if(touch.phase == TouchPhase.Began){
@@ -111,28 +111,28 @@ public static class InputManager {
 							}
 						}
 					} else if(touch.position.x>Screen.width*0.6f && touch.position.y < Screen.height*0.8f){
-						if(!leftTouchLatched){
-							leftTouchLatched=true;
-							leftTouchID=touch.fingerId;
+						if(!rightTouchLatched){
+							rightTouchLatched=true;
+							rightTouchID=touch.fingerId;
 							if(touch.phase == TouchPhase.Began){
 								touchOrder = 1;
 							}
 						}
 					} 
 				} else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled){
-					if(touch.fingerId == rightTouchID){
-						rightTouchLatched = false;
-						rightTouchID = -1;
+					if(touch.fingerId == leftTouchID){
+						leftTouchLatched = false;
+						leftTouchID = -1;
 						// Releasing one zone hands priority to the other zone if it is still held.
-						if(leftTouchLatched == true){
+						if(rightTouchLatched == true){
 							touchOrder =1;
 						} else {
 							touchOrder =-1;
 						}
-					} else if(touch.fingerId == leftTouchID){
-						leftTouchLatched = false;
-						leftTouchID = -1;
-						if(rightTouchLatched == true){
+					} else if(touch.fingerId == rightTouchID){
+						rightTouchLatched = false;
+						rightTouchID = -1;
+						if(leftTouchLatched == true){
 							touchOrder = 0;
 						} else {
 							touchOrder =-1;
@@ -143,23 +143,23 @@ public static class InputManager {
 			// If no zone is latched, no Steer call is made this frame.
 			switch(touchOrder){
 			case 0:
-				if (rightTouchLatched) {
+				if (leftTouchLatched) {
 					car.Steer(-1);
-				} else if(leftTouchLatched){
+				} else if(rightTouchLatched){
 					car.Steer(1);
 				}
 				break;
 			case 1:
-				if (leftTouchLatched) {
+				if (rightTouchLatched) {
 					car.Steer(1);
-				} else if(rightTouchLatched){
+				} else if(leftTouchLatched){
 					car.Steer(-1);
 				}
 				break;
 			default:
-				if (rightTouchLatched) {
+				if (leftTouchLatched) {
 					car.Steer(-1);
-				} else if(leftTouchLatched){
+				} else if(rightTouchLatched){
 					car.Steer(1);
 				}
 				break;
