@@ -454,11 +454,11 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardBlueprint(int unlockPercentage, int blueprints, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		// The in-game prefab nests its children under "Panel/" and uses CoinValue and
 		// BlueprintValue. The other prefabs use the Layout and LayoutBlueprint groups instead.
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -476,22 +476,22 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(true);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(blueprints);
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(true);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(blueprints);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(true);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint/Value").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(blueprints);
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(true);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint/Value").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(blueprints);
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		go.transform.FindChild(panelPostfix + "Description").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		go.transform.FindChild(panelPrefix + "Description").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		// TextPercent is optional; prefabs without it get no percent label.
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
@@ -502,9 +502,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardCoins(int unlockPercentage, int coins, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -520,22 +520,22 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(true);
-			go.transform.FindChild(panelPostfix + "CoinValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(coins);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(true);
+			go.transform.FindChild(panelPrefix + "CoinValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(coins);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(true);
-			go.transform.FindChild(panelPostfix + "Layout/CoinValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(coins);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(true);
+			go.transform.FindChild(panelPrefix + "Layout/CoinValue").GetComponent<Text>().text = "+" + Functions.GetCurrencyFormat(coins);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		go.transform.FindChild(panelPostfix + "Description").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		go.transform.FindChild(panelPrefix + "Description").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -545,9 +545,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardFreeLastSave(int unlockPercentage, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -563,24 +563,24 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("FREE LAST SAVE");
 		t.alignment = TextAnchor.MiddleCenter;
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -590,9 +590,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardUnlockNextMap(int unlockPercentage, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -607,27 +607,27 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				// Only the next-map reward turns the map outline on; every other reward type turns
 				// it off.
 				outlineMap.SetActive(true);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("UNLOCK NEXT MAP");
 		t.alignment = TextAnchor.MiddleCenter;
 
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);;
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);;
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -637,9 +637,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardUnlockCar(int unlockPercentage, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -655,26 +655,26 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
 
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("UNLOCK NEXT CAR");
 		t.alignment = TextAnchor.MiddleCenter;
 
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -684,9 +684,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardRefillEnergy(int unlockPercentage, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -702,25 +702,25 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;
 		} 
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("REFILL BATTERIES");
 		t.alignment = TextAnchor.MiddleCenter;
 
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -730,9 +730,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardIncreaseEnergy(int unlockPercentage, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -748,25 +748,25 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;		
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("+1 BATTERY SLOT");
 		t.alignment = TextAnchor.MiddleCenter;
 		
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(false);
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(false);
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
@@ -776,9 +776,9 @@ public class UiRewards : MonoBehaviour {
 	}
 
 	public void AddRewardFreeCar(int unlockPercentage, int carID, bool instantiate, int rewardIndex = 0) {
-		string panelPostfix = string.Empty;
+		string panelPrefix = string.Empty;
 		if (isGameReward) {
-			panelPostfix = "Panel/";
+			panelPrefix = "Panel/";
 		}
 		GameObject go;
 		if (instantiate) {
@@ -794,17 +794,17 @@ public class UiRewards : MonoBehaviour {
 			go.GetComponent<Animator>().enabled = false;			
 		}
 		if (isGameReward) {
-			go.transform.FindChild(panelPostfix + "CoinValue").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "BlueprintValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "CoinValue").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "BlueprintValue").gameObject.SetActive(false);
 		} else {
-			go.transform.FindChild(panelPostfix + "Layout").gameObject.SetActive(false);
-			go.transform.FindChild(panelPostfix + "LayoutBlueprint").gameObject.SetActive(false);
-			GameObject outlineMap = go.transform.FindChild(panelPostfix + "StarOutlineMap").gameObject;
+			go.transform.FindChild(panelPrefix + "Layout").gameObject.SetActive(false);
+			go.transform.FindChild(panelPrefix + "LayoutBlueprint").gameObject.SetActive(false);
+			GameObject outlineMap = go.transform.FindChild(panelPrefix + "StarOutlineMap").gameObject;
 			if (outlineMap != null) {
 				outlineMap.SetActive(false);
 			}
 		}
-		GameObject text = go.transform.FindChild(panelPostfix + "Description").gameObject;
+		GameObject text = go.transform.FindChild(panelPrefix + "Description").gameObject;
 		text.SetActive(true);
 		Text t = text.GetComponent<Text>();
 		t.text = ScriptLocalization.Get("FREE CAR");
@@ -812,10 +812,10 @@ public class UiRewards : MonoBehaviour {
 		// the top instead of the middle.
 		t.alignment = TextAnchor.UpperCenter;
 
-		go.transform.FindChild(panelPostfix + "Car").gameObject.SetActive(true);;
+		go.transform.FindChild(panelPrefix + "Car").gameObject.SetActive(true);;
 		// carID must be a valid index into carSettings.
-		go.transform.FindChild(panelPostfix + "Car").GetComponent<Image>().sprite = GameSettings.Instance.CarPreferences.carSettings[carID].uiSprite;
-		Transform textPercent = go.transform.FindChild(panelPostfix + "TextPercent");
+		go.transform.FindChild(panelPrefix + "Car").GetComponent<Image>().sprite = GameSettings.Instance.CarPreferences.carSettings[carID].uiSprite;
+		Transform textPercent = go.transform.FindChild(panelPrefix + "TextPercent");
 		if (textPercent != null) {
 			textPercent.GetComponent<Text>().text = unlockPercentage + "%";
 		}
