@@ -1,8 +1,8 @@
 namespace SplashCars
 {
 	/// <summary>
-	/// Photon event codes of the game. 18 is taken by the lobby seats (LobbyController,
-	/// PhotonController) and PlayerDisconnected is raised by PhotonController as 25.
+	/// Photon event codes of the game. 18 is taken by the lobby seats (LobbyController.SeatEvent),
+	/// and PhotonController raises PlayerDisconnected.
 	/// </summary>
 	public enum EventCode : byte
 	{

@@ -18,7 +18,7 @@ public class LobbyController : Singleton<LobbyController>
 		public Image car;
 	}
 
-	private const byte SeatEvent = 18;
+	public const byte SeatEvent = 18;
 	private static readonly int[] seatOrder = { 0, 2, 1, 3 };
 
 	public UiMainBar uiMainBar;

@@ -216,10 +216,10 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 				ExitGames.Client.Photon.Hashtable seatFilter = new ExitGames.Client.Photon.Hashtable();
 				seatFilter.Add("sID", otherPlayer.ID);
 				RaiseEventOptions raiseEventOptions = new RaiseEventOptions();
-				// With RemoveFromRoomCache, this clears cached code-18 events matching this
+				// With RemoveFromRoomCache, this clears cached seat events matching this
 				// content, so later joiners stop receiving them.
 				raiseEventOptions.CachingOption = (EventCaching.RemoveFromRoomCache);
-				PhotonNetwork.RaiseEvent(18, seatFilter, true, raiseEventOptions);
+				PhotonNetwork.RaiseEvent(LobbyController.SeatEvent, seatFilter, true, raiseEventOptions);
 				// A leaving player who never set a Team property has bought nothing for a team.
 				if (!LobbyController.IsNull && !MultiplayerPowerUpManager.IsNull && otherPlayer.customProperties[PlayerProperties.Team] != null)
 				{
