@@ -35,7 +35,7 @@ public class EnergyRefillPopup : PopupTemplate, InternetConnectionStatus.Listene
 
 	private PurchaseController purchaseController;
 
-	private Boolean textAnimRunning;
+	private bool textAnimRunning;
 
 	public override void Show()
 	{

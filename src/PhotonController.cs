@@ -51,7 +51,7 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 	private void Start()
 	{
 		// This object survives scene loads. Only DisconnectAndDestroyMultiplayer removes it.
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 		PhotonNetwork.sendRate = 30;
 		PhotonNetwork.sendRateOnSerialize = 30;
 		// Unacknowledged reliable commands are resent up to 10 times before the connection is
@@ -60,7 +60,7 @@ public class PhotonController : Singleton<PhotonController>, IPunCallbacks
 		// Only clients connecting with the same version string are matched together.
 		PhotonNetwork.ConnectUsingSettings(5.ToString());
 		// Joining is deferred until the client is ready, because JoinRandomRoom fails before that.
-		base.StartCoroutine(this.IE_JoinRandomRoom());
+		StartCoroutine(this.IE_JoinRandomRoom());
 	}
 
 	private void Update()

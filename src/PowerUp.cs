@@ -69,7 +69,7 @@ public class PowerUp : Collectable
 			{
 				// false marks expiry; collection passes true.
 				PowerUpManager.Instance.UnregisterPowerUp(false, this);
-				UnityEngine.Object.Destroy(base.gameObject);
+				Destroy(gameObject);
 			}
 		}
 	}

@@ -26,7 +26,7 @@ public class PowerUpAura : MonoBehaviour
 
 	private void Start()
 	{
-		this.myTransform = base.transform;
+		this.myTransform = transform;
 	}
 
 	private void Update()
